@@ -1,0 +1,21 @@
+using UnityEngine;
+using Lorlenix.Runtime.Unity;
+using Lorlenix.Runtime.UnityExtend;
+using UnityEngine.SceneManagement;
+
+namespace Com
+{
+    /// <summary>
+    /// Client game states in the order they are entered.
+    /// </summary>
+    public enum GameState
+    {
+        NoInit,
+        Login,
+        CreateRole,
+        ChooseRole,
+        PrepareGame,
+        InGame,
+        QueueCancell,
+    }
+}
