@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using FireEngine;
+using Com;
 
 /// <summary>
 /// Name-keyed cache of loaded objects. It only holds references and never unloads or destroys them.

@@ -1,15 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Lorlenix.Runtime.UnityExtend;
-using Lorlenix.Runtime.Unity;
-using Lorlenix.Runtime.Unity.UI;
-using Lorlenix.Runtime.Unity.Network;
-using Lorlenix.Runtime.Unity.Coroutine;
-using Lorlenix.Runtime.Library;
 
 namespace Com
 {
-    using FileDescDictionary = System.Collections.Generic.Dictionary<string, FileDesc>;
 
     /// <summary>
     /// 获取分包时，有的资源已经存在了，那么此枚举记录已经存在的原因

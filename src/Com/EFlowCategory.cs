@@ -1,9 +1,6 @@
-using Com.ProtoBuf.Tables;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Lorlenix.Runtime.Unity.UI.TextUtils;
-using ProtoTable;
 
 namespace Com
 {

@@ -1,9 +1,5 @@
-using Beebyte.Obfuscator;
 using System.Collections.Concurrent;
 using System.Security.Cryptography;
-using Lorlenix.Runtime.Unity;
-using Lorlenix.Runtime.Unity.Coroutine;
-using Lorlenix.Runtime.Unity.Network;
 using UnityEngine;
 
 namespace Com

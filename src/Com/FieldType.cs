@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Lorlenix.Runtime.Unity.UI.TextUtils;
 
 namespace Com
 {

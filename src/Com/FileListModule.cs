@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using com.TelriRia.AppPatch;
 using UnityEngine;
 
 namespace Com

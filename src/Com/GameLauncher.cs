@@ -61,6 +61,8 @@ namespace Com
             // delta.
             if (m_IsPlaying)
             {
+                // The time-slice budgets are per frame.
+                TimeSliceUtils.Reset();
                 LocalSystem.S.UpdateSmoothDeltaTime();
                 m_GameWorld.Update();
             }
@@ -104,6 +106,12 @@ namespace Com
 
         void OnApplicationPause(bool isPause)
         {
+            if (m_GameWorld == null)
+                return;
+            if (isPause)
+                m_GameWorld.Background();
+            else
+                m_GameWorld.Foreground();
         }
 
         void InitGameWorld()

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Lorlenix.Runtime.Unity;
-using Lorlenix.Runtime.UnityExtend;
 using UnityEngine.SceneManagement;
 
 namespace Com

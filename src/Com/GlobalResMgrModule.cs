@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using FireEngine;
-using FireEngine.Resource;
 using UnityEngine;
 
 namespace Com

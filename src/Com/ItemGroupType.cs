@@ -1,5 +1,3 @@
-using Com.ProtoBuf.Tables;
-using ProtoTable;
 
 namespace Com
 {

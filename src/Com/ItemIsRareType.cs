@@ -1,8 +1,4 @@
-using ProtoObject;
-using Google.Protobuf;
 using System;
-using Lorlenix.Runtime.UnityExtend;
-using ProtoTable;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

@@ -1,4 +1,3 @@
-using Lorlenix.Runtime.UnityExtend;
 
 namespace Com
 {

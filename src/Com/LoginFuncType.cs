@@ -1,6 +1,4 @@
 using UnityEngine;
-using ProtoObject;
-using Lorlenix.Runtime.Unity;
 
 namespace Com
 {

@@ -1,4 +1,3 @@
-using Lorlenix.Runtime.Unity;
 using UnityEngine;
 using UnityEngine.Rendering;
 

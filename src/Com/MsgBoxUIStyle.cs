@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Lorlenix.Runtime.Unity.UI;
-using ProtoObject;
 
 namespace Com
 {
-    using MsgBoxActionMap = System.Collections.Generic.Dictionary<MsgBoxUIStyle, PopupWindow.UIElementAction>;
 
     /// <summary>
     /// Bit flags that are combined to describe a message box; the composite values in the comments

@@ -298,6 +298,8 @@ namespace Com
         /// </summary>
         protected override void OnUpdate()
         {
+            // The release timers tick first; UpdateDestory skips them while paused.
+            UpdateDestory();
             // While paused with net loads stopped, nothing moves; while paused otherwise, only net
             // resources advance.
             if (isPause && stopNetResWhenPause)

@@ -40,8 +40,8 @@ namespace Com
 
 		private void SetStrategy(ResType type, int loadPrior, float holdTime, bool unloadAtOnce, bool isIgnoreLoadingMaxCount)
 		{				
-		    // None and Max are bounds, not real types, and Max would index past the arrays.
-		    if (type <= ResType.None || type >= ResType.Max)
+		    // Invalid and Max are bounds, not real types, and Max would index past the arrays.
+		    if (type <= ResType.Invalid || type >= ResType.Max)
 		    {
 		        Debugger.LogWarning("[ResStrategyModule:SetStrategy]invalid res type.");
 		        return;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Lorlenix.Runtime.Unity.ProfileAnalysis;
 
 namespace Com
 {

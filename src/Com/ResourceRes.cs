@@ -27,7 +27,7 @@ namespace Com
         /// </summary>
         public void Init(IKernel kernel, string fullName)
         {
-            base.Init(kernel, fullName, null);
+            base.Init(kernel, fullName);
         }
 
         public override string ToString()

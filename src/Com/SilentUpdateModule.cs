@@ -2,7 +2,6 @@ using UnityEngine;
 using Debugger = LRLib.LRDebugger;
 using System.Collections.Generic;
 using FireEngine;
-using LRLib.Crypt;
 using LRLib;
 
 

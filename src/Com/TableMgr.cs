@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using FireEngine;
-using Ghost.Utils;
 
 namespace Com
 {

@@ -994,7 +994,7 @@ namespace Com
                 {
                     visible = false;
                 }
-                if ((ormask & (byte)PanelHideMask.Lock) > 0)
+                if ((ormask & (byte)PanelHideMask.UnInteractive) > 0)
                 {
                     interactive = false;
                 }

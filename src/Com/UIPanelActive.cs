@@ -629,7 +629,7 @@ namespace Com
                 return null;
             }
 
-            GameObject resObj = FireEngine.TSingleton<ResourceMgr>.S.GetResource(pageInfo.data.fullPath) as GameObject;
+            GameObject resObj = TSingleton<ResourceMgr>.S.GetResource(pageInfo.data.fullPath) as GameObject;
             if (resObj == null) 
             {
                 Debugger.LogWarning("[UIPanelActive:CreateAllSubPages]can't find resource " + pageInfo.data.fullPath);

@@ -21,6 +21,11 @@ namespace FireEngine {
         }
         List<LogicCallBack> m_List = new List<LogicCallBack>();
         bool m_NeedRemove = false;
+        /// <summary>
+        /// While a dispatch runs, new entries wait here so the running loop's indexes hold.
+        /// </summary>
+        int m_Dispatching = 0;
+        List<(LogicCallBack callBack, bool insert)> m_Pending = new List<(LogicCallBack, bool)>();
 
         public int count {
             get { return m_List.Count; }
@@ -55,6 +60,15 @@ namespace FireEngine {
                 perfIndex = Performance.RegistFunc(func),
                 isForLua = isForLua
             };
+            if (m_Dispatching > 0) {
+                m_Pending.Add((callBack, insert));
+                return;
+            }
+            Insert(callBack, insert);
+        }
+
+        void Insert(LogicCallBack callBack, bool insert) {
+            int prior = callBack.prior;
             // Normal add goes after equal priorities; insert goes before them. Example: priorities
             // 0,5,5 with new 5 gives slot 3 normally, slot 1 with insert.
             for (int i = 0, count = m_List.Count; i < count; i++) {
@@ -72,6 +86,24 @@ namespace FireEngine {
                 return;
             }
             m_List.Add(callBack);
+        }
+
+        public void BeginDispatch() {
+            m_Dispatching++;
+        }
+
+        /// <summary>
+        /// Handlers added during the dispatch join the list once the outermost dispatch ends.
+        /// </summary>
+        public void EndDispatch() {
+            if (--m_Dispatching > 0 || m_Pending.Count == 0) {
+                return;
+            }
+            var pending = m_Pending;
+            m_Pending = new List<(LogicCallBack, bool)>();
+            for (int i = 0; i < pending.Count; i++) {
+                Insert(pending[i].callBack, pending[i].insert);
+            }
         }
 
         public void Add(CLogicCallBackSet other) {

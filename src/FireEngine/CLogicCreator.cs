@@ -44,6 +44,7 @@ namespace FireEngine {
             int perfIndex = -1;
             // Count is read once, so handlers added during the dispatch don't run this time.
             int count = CB.count;
+            CB.BeginDispatch();
             for (int i = 0; i < count; i++) {
                 LogicEventCallBack func = CB.GetFunc<LogicEventCallBack>(i, out perfIndex);
                 if (func != null) {
@@ -63,6 +64,7 @@ namespace FireEngine {
                     Performance.SetRunned(perfIndex, costTicks);
                 }
             }
+            CB.EndDispatch();
         }
 
         public bool RemoveCommandHook(int commandID, LogicEventCallBack func) {

@@ -1,0 +1,7 @@
+namespace Com
+{
+    /// <summary>
+    /// The game's logger; the log calls live in LRLib.LRDebugger.
+    /// </summary>
+    public class Debugger : LRLib.LRDebugger { }
+}

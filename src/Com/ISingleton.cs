@@ -1,0 +1,9 @@
+namespace Com
+{
+    /// <summary>
+    /// Marks the singleton classes (TSingleton, TTableSingleton).
+    /// </summary>
+    public interface ISingleton
+    {
+    }
+}

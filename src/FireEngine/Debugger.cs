@@ -1,0 +1,7 @@
+namespace FireEngine
+{
+    /// <summary>
+    /// The engine's logger; the log calls live in LRLib.LRDebugger.
+    /// </summary>
+    public class Debugger : LRLib.LRDebugger { }
+}

@@ -1,0 +1,71 @@
+// Plays the host's part for the tests, as the example does, on a temporary copy of data/.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Com;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+static class TestHost
+{
+    public static readonly string Root;
+
+    static TestHost()
+    {
+        Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId).Replace('\\', '/');
+        if (Directory.Exists(Root)) Directory.Delete(Root, true);
+        var dir = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!Directory.Exists(Path.Combine(dir.FullName, "data", "Game"))) dir = dir.Parent;
+        Copy(Path.Combine(dir.FullName, "data"), Root);
+        Application.dataPath = Root + "/Game/Assets";
+        Application.streamingAssetsPath = Root + "/BuildRes";
+        Application.persistentDataPath = Root + "/Persistent";
+        Directory.CreateDirectory(Application.persistentDataPath);
+    }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (var f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+        foreach (var d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+    }
+
+    public static string DataPath => Application.dataPath;
+    public static string StreamingPath => Root + "/BuildRes/";
+    public static string PersistentResPath => FilePath.persistentDataPath4Res;
+
+    static GameObject s_Launcher;
+
+    /// <summary>A fresh launcher, as Unity starts one from the boot scene, run until the login panel is open.</summary>
+    public static GameObject Launch()
+    {
+        if (s_Launcher) { UnityEngine.Object.Destroy(s_Launcher); Player.Frame(); }
+        GameLauncher.isPlaying = true;
+        GameLauncher.skipFrameCount = 0;
+        s_Launcher = new GameObject("GameLauncher");
+        s_Launcher.AddComponent<GameLauncher>();
+        Player.RunUntil(() => UIModule.S.IsOpened(UIID.LoginPanel), 100);
+        Player.Frame();
+        return s_Launcher;
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Player.Frame();
+    }
+
+    /// <summary>Runs the action and returns the errors, exceptions and failed asserts that were logged.</summary>
+    public static List<string> Errors(Action action)
+    {
+        var errors = new List<string>();
+        Application.LogCallback cb = (msg, stack, type) =>
+        {
+            if (type != LogType.Log && type != LogType.Warning) errors.Add(msg);
+        };
+        Application.logMessageReceived += cb;
+        try { action(); }
+        finally { Application.logMessageReceived -= cb; }
+        return errors;
+    }
+}
