@@ -9,6 +9,7 @@ namespace Com
     {
         private const string m_ExternalFileName = "external_file_list.txt";
         private const string m_InternalFileName = "internal_file_list.txt";
+        private const string m_ServerFileName = "server_file_list.txt";
         StringBuilder m_StringBuilder = new StringBuilder();
         private Dictionary<string, LRFileInfo> m_ServerFileList;
         private Dictionary<string, LRFileInfo> m_InternalFileList;
@@ -124,6 +125,13 @@ namespace Com
             try
             {
                 string extfilelist = FilePath.persistentDataPath4Res + m_ExternalFileName;
+                // The append stream holds the list without sharing; it is freed first and
+                // reopened by the next append.
+                if (m_ExternalFS != null)
+                {
+                    m_ExternalFS.Close();
+                    m_ExternalFS = null;
+                }
 
                 Helper.HttpUploadFile(url, extfilelist, prefix + "_ExtFileList" + ".txt");
             }
@@ -505,6 +513,13 @@ namespace Com
         protected override void OnInit()
         {
             m_UpdateLogModule = m_Kernel.GetModule<UpdateLogModule>();
+            // GameLauncher.Awake has set the streaming path before the modules start.
+            Load();
+        }
+
+        protected override void OnClose()
+        {
+            Close();
         }
 
         protected override void OnReset()
@@ -708,6 +723,14 @@ namespace Com
         }
         void LoadServerFileList()
         {
+            // The server's list, saved beside the external one; no file leaves it null.
+            byte[] fileData = TSingleton<FileMgr>.S.ReadSyncExtenal(m_ServerFileName);
+            if (fileData == null)
+            {
+                m_ServerFileList = null;
+                return;
+            }
+            m_ServerFileList = FileListUtil.Parse(Encoding.UTF8.GetString(fileData));
         }
         void GetFiles(string rootDir, string dirPath,List<string> filePathList)
         {

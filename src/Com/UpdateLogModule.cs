@@ -63,5 +63,10 @@ namespace Com
         {
             Close();
         }
+
+        protected override void OnClose()
+        {
+            Close();
+        }
     }
 }

@@ -40,7 +40,10 @@ static class TestHost
     /// <summary>A fresh launcher, as Unity starts one from the boot scene, run until the login panel is open.</summary>
     public static GameObject Launch()
     {
+        // Panels of an earlier run close with it, as they would with its scene.
+        try { UIModule.S.DestroyAllPanel(null); } catch (Exception) { }
         if (s_Launcher) { UnityEngine.Object.Destroy(s_Launcher); Player.Frame(); }
+        ApplicationExtend.isQuiting = false;
         GameLauncher.isPlaying = true;
         GameLauncher.skipFrameCount = 0;
         s_Launcher = new GameObject("GameLauncher");
@@ -48,6 +51,15 @@ static class TestHost
         Player.RunUntil(() => UIModule.S.IsOpened(UIID.LoginPanel), 100);
         Player.Frame();
         return s_Launcher;
+    }
+
+    /// <summary>Writes a placeholder asset under Resources/ and returns its load path.</summary>
+    public static string Asset(string path, string json)
+    {
+        var file = Path.Combine(DataPath, "Resources", path + ".json");
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllText(file, json);
+        return path;
     }
 
     public static void Frames(int count)
