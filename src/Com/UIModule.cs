@@ -492,6 +492,8 @@ namespace Com
         {
             m_PanelsInTopCamera = panelsInTopCamera;
             UpdateAllPanelRoot();
+            // Panels in the top camera ignore the masks; the next resort applies that.
+            m_PanelSortingOrderDirty = true;
         }
         
         /// <summary>
@@ -606,6 +608,14 @@ namespace Com
             ResetVisible();
             
             UIDataTable.InitUIDataTable();
+            // A panel's hideMask or inspector change reaches its canvases and masks at the next
+            // late update.
+            m_Kernel.AddDynamicCommand(CommandID.OnPanelObjectChanged, OnPanelObjectChanged);
+        }
+
+        private void OnPanelObjectChanged(FireEngine.IVarList args)
+        {
+            SetCanvasChanged(args.GetInt32(0));
         }
         /// <summary>
         /// Order is resorted first so UpdateActive and the block check see current flags.
