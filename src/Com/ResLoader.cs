@@ -220,9 +220,6 @@ namespace Com
         /// </summary>
         public void OnResLoaded(string fullName)
         {
-            // The count is rebuilt from the manager on every notice, so finish order and repeated
-            // notices cannot skew it.
-            CheckDone();
             if (m_ResCallBacks != null && m_ResCallBacks.ContainsKey(fullName))
             {
                 try
@@ -238,6 +235,10 @@ namespace Com
                 // for the same name would invoke null inside the try and be logged.
                 m_ResCallBacks[fullName] = null;
             }
+            // The count is rebuilt from the manager on every notice, so finish order and repeated
+            // notices cannot skew it. It runs after the name's own callback, so the completion
+            // callback comes last.
+            CheckDone();
         }
         
         /// <summary>

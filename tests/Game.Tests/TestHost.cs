@@ -62,6 +62,44 @@ static class TestHost
         return path;
     }
 
+    /// <summary>A stand-in asset bundle: a zip of placeholders named by lower-case asset path, after
+    /// prefix bytes of other data.</summary>
+    public static byte[] BundleBytes(int prefix, params (string path, string json)[] assets)
+    {
+        using (var ms = new MemoryStream())
+        {
+            using (var zip = new System.IO.Compression.ZipArchive(ms, System.IO.Compression.ZipArchiveMode.Create, true))
+                foreach (var (path, json) in assets)
+                    using (var w = new StreamWriter(zip.CreateEntry(path).Open())) w.Write(json);
+            var bundle = ms.ToArray();
+            var bytes = new byte[prefix + bundle.Length];
+            bundle.CopyTo(bytes, prefix);
+            return bytes;
+        }
+    }
+
+    /// <summary>Writes a file into the streaming root.</summary>
+    public static void Streaming(string relPath, byte[] data)
+    {
+        var file = Path.Combine(StreamingPath, relPath);
+        Directory.CreateDirectory(Path.GetDirectoryName(file));
+        File.WriteAllBytes(file, data);
+    }
+
+    /// <summary>Runs frames, with real time passing, until the condition holds (for work on other
+    /// threads, such as downloads); false when it did not within the time.</summary>
+    public static bool Wait(Func<bool> condition, double seconds = 10)
+    {
+        var end = DateTime.UtcNow.AddSeconds(seconds);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end) return false;
+            Player.Frame();
+            System.Threading.Thread.Sleep(2);
+        }
+        return true;
+    }
+
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++) Player.Frame();
