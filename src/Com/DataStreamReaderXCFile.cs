@@ -789,16 +789,14 @@ namespace Com
         {
             byte[] bVal = GetByte5(m_Cur);
             m_Cur += 5;
-            Int64 val = BitConverter.ToInt64(bVal, 0);
-            return IPAddress.NetworkToHostOrder(val);
+            return ToInt64BigEndian(bVal);
         }
 
         Int64 ReadInt6()
         {
             byte[] bVal = GetByte6(m_Cur);
             m_Cur += 6;
-            Int64 val = BitConverter.ToInt64(bVal, 0);
-            return IPAddress.NetworkToHostOrder(val);
+            return ToInt64BigEndian(bVal);
 
         }
 
@@ -806,9 +804,22 @@ namespace Com
         {
             byte[] bVal = GetByte7(m_Cur);
             m_Cur += 7;
-            Int64 val = BitConverter.ToInt64(bVal, 0);
-            return IPAddress.NetworkToHostOrder(val);
+            return ToInt64BigEndian(bVal);
 
+        }
+
+        /// <summary>
+        /// A 5- to 7-byte big-endian signed integer, with the sign of the first byte extended into
+        /// the upper bytes, as DataStreamReaderXCData reads it.
+        /// </summary>
+        static Int64 ToInt64BigEndian(byte[] bytes)
+        {
+            Int64 val = (bytes[0] & 0x80) == 0 ? 0 : -1;
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                val = (val << 8) | bytes[i];
+            }
+            return val;
         }
 
         Int64 ReadInt8()

@@ -145,6 +145,9 @@ namespace Com
             m_DataCache.Clear();
             m_DataList.Clear();
             m_IndexCache.Clear();
+            // The last looked-up row belongs to the old data.
+            m_CachedKey = null;
+            m_CachedData = default(T2);
 
             if (_m_DataR != null)
             {

@@ -217,7 +217,8 @@ namespace Com
                 }
                 catch (Exception)
                 {
-                    Debugger.LogErrorF("tester========GetTableByteData wrong! tableName:{0} startIndex:{1} copyLen:{2} dataIndex:{3} dataLen:{4}", tableName, info.startIndex, len, info.dataIndex);
+                    Debugger.LogErrorF("tester========GetTableByteData wrong! tableName:{0} startIndex:{1} copyLen:{2} dataIndex:{3} dataLen:{4}", tableName, info.startIndex, len, info.dataIndex,
+                        info.dataIndex >= 0 && info.dataIndex < m_AllCfgDataContent.Count && m_AllCfgDataContent[info.dataIndex] != null ? m_AllCfgDataContent[info.dataIndex].Length : -1);
                 }
             }
             return ret_data;
@@ -319,6 +320,8 @@ namespace Com
                     m_TableReadProgress = m_TableThreadWork.finishedCount * 1.0f / (m_TableThreadWork.readMaxCount) * 1.0f;
                     yield return null;
                 }
+                // The last share, since the loop above may not see the work's final count.
+                m_TableReadProgress = m_TableThreadWork.finishedCount * 1.0f / (m_TableThreadWork.readMaxCount) * 1.0f;
 
                 // Raw bytes and ranges are released as soon as the thread work is done, before
                 // onPostParse runs.

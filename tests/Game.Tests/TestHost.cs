@@ -43,6 +43,8 @@ static class TestHost
         // Panels of an earlier run close with it, as they would with its scene.
         try { UIModule.S.DestroyAllPanel(null); } catch (Exception) { }
         if (s_Launcher) { UnityEngine.Object.Destroy(s_Launcher); Player.Frame(); }
+        // The old world's root goes with it, and the coroutines running on it.
+        if (LocalSystem.S != null) { UnityEngine.Object.Destroy(((LocalGameObject)LocalSystem.S.root).gameObject); Player.Frame(); }
         ApplicationExtend.isQuiting = false;
         GameLauncher.isPlaying = true;
         GameLauncher.skipFrameCount = 0;
