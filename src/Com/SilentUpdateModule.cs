@@ -110,7 +110,30 @@ namespace Com
         //开始静默下载
         public void StartSilentDownload()
         {
-
+            // The files the lists name for later download go to a silent downloader that saves
+            // where the request downloader saves; files already pending are left where they are.
+            if (m_SilentDownloader == null)
+            {
+                m_SilentDownloader = CreateDownloader(GetSilentDownloaderCount());
+            }
+            List<LRFileInfo> fileInfoList = m_FileListModule.GetDelayDownloadFileInfoList();
+            for (int i = 0; i < fileInfoList.Count; i++)
+            {
+                LRFileInfo fileInfo = fileInfoList[i];
+                if (m_RequestResInfoMap.ContainsKey(fileInfo) || m_SilentResInfoMap.ContainsKey(fileInfo))
+                {
+                    continue;
+                }
+                m_SilentResInfoMap[fileInfo] = new ResInfo(fileInfo, null);
+                m_SilentDownloader.AddRes(fileInfo);
+            }
+            m_IsSilentUpdateWorking = true;
+            m_StartTime = Time.time;
+            if (m_SilentDownloader.isDone)
+            {
+                m_SilentDownloader.Start();
+            }
+            SetSilentDownloaderIsPause(m_IsPause);
         }
 
         //获取更新资源总大小
@@ -162,7 +185,7 @@ namespace Com
                 // it.
                 if (!m_RequestDownloader.isDone)
                 {
-                    m_RequestDownloaderLastActiveTime = Time.realtimeSinceStartup;
+                    m_RequestDownloaderLastActiveTime = Time.time;
                     return;
                 }
                 else

@@ -40,11 +40,7 @@ static class TestHost
     /// <summary>A fresh launcher, as Unity starts one from the boot scene, run until the login panel is open.</summary>
     public static GameObject Launch()
     {
-        // Panels of an earlier run close with it, as they would with its scene.
-        try { UIModule.S.DestroyAllPanel(null); } catch (Exception) { }
-        if (s_Launcher) { UnityEngine.Object.Destroy(s_Launcher); Player.Frame(); }
-        // The old world's root goes with it, and the coroutines running on it.
-        if (LocalSystem.S != null) { UnityEngine.Object.Destroy(((LocalGameObject)LocalSystem.S.root).gameObject); Player.Frame(); }
+        Stop();
         ApplicationExtend.isQuiting = false;
         GameLauncher.isPlaying = true;
         GameLauncher.skipFrameCount = 0;
@@ -92,14 +88,28 @@ static class TestHost
     /// threads, such as downloads); false when it did not within the time.</summary>
     public static bool Wait(Func<bool> condition, double seconds = 10)
     {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        double last = 0;
         while (!condition())
         {
-            if (DateTime.UtcNow > end) return false;
-            Player.Frame();
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
             System.Threading.Thread.Sleep(2);
+            // Game time keeps pace with real time here, as it would in the player.
+            double now = clock.Elapsed.TotalSeconds;
+            Player.Frame((float)(now - last));
+            last = now;
         }
         return true;
+    }
+
+    /// <summary>Ends the running launcher's world, as leaving its scene would.</summary>
+    public static void Stop()
+    {
+        // Panels of an earlier run close with it, as they would with its scene.
+        try { UIModule.S.DestroyAllPanel(null); } catch (Exception) { }
+        if (s_Launcher) { UnityEngine.Object.Destroy(s_Launcher); Player.Frame(); }
+        // The old world's root goes with it, and the coroutines running on it.
+        if (LocalSystem.S != null) { UnityEngine.Object.Destroy(((LocalGameObject)LocalSystem.S.root).gameObject); Player.Frame(); }
     }
 
     public static void Frames(int count)
