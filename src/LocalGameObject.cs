@@ -168,6 +168,6 @@ public class LocalGameObject : ILocalGameObject {
     }
 
     public void SetPostion(float x, float y, float z) {
-        
+        m_Trans.localPosition = new Vector3(x, y, z);
     }
 }
