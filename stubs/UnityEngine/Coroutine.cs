@@ -25,7 +25,6 @@ namespace UnityEngine
         internal bool m_IsDone;
         public bool isDone { get { return m_IsDone; } }
         public virtual float progress { get { return m_IsDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction

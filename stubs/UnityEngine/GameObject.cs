@@ -79,7 +79,7 @@ namespace UnityEngine
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public T[] GetComponents<T>()
+        T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (var c in m_Components)
@@ -177,7 +177,6 @@ namespace UnityEngine
                 Player.EnabledChanged(this);
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -194,7 +193,6 @@ namespace UnityEngine
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine) { Coroutine.StopByRoutine(this, routine); }
-        public void StopAllCoroutines() { Coroutine.StopAll(this); }
     }
 
     public class Transform : Component, IEnumerable
@@ -205,18 +203,11 @@ namespace UnityEngine
         public Vector3 localPosition { get; set; }
         public Vector3 localEulerAngles { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation
-        {
-            get { return Quaternion.Euler(localEulerAngles); }
-            set { localEulerAngles = value.eulerAngles; }
-        }
         public Vector3 position
         {
             get { return m_Parent == null ? localPosition : m_Parent.position + localPosition; }
             set { localPosition = m_Parent == null ? value : value - m_Parent.position; }
         }
-        public int childCount { get { return m_Children.Count; } }
-        public Transform GetChild(int index) { return m_Children[index]; }
 
         public Transform parent
         {
@@ -258,7 +249,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
         }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>Finds a child (active or not) by name, or by a path of names.</summary>
         public Transform Find(string n)

@@ -9,12 +9,9 @@ namespace UnityEngine
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Max(int a, int b) { return Math.Max(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
         public static float GammaToLinearSpace(float value)
         {
@@ -199,11 +196,6 @@ namespace UnityEngine
         {
             Color32 c = color;
             return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-        }
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return string.Format("{0:X2}{1:X2}{2:X2}{3:X2}", c.r, c.g, c.b, c.a);
         }
     }
 }

@@ -48,7 +48,6 @@ namespace UnityEngine.Networking
                 return m_Bundle;
             }
         }
-        public static AssetBundle GetContent(UnityWebRequest www) { return ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle; }
     }
 
     public sealed class UnityWebRequestAsyncOperation : AsyncOperation

@@ -51,10 +51,6 @@ namespace UnityEngine
         {
             if (!IsNull(obj)) Player.QueueDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) Player.DestroyNow(obj);
-        }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T Instantiate<T>(T original) where T : Object

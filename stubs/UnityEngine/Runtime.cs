@@ -12,7 +12,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
@@ -20,7 +19,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             frameCount++;
@@ -139,7 +137,6 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
@@ -149,10 +146,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Random = new System.Random(0);
+        /// <summary>Seeds the engine's random generator.</summary>
         public static void InitState(int seed) { s_Random = new System.Random(seed); }
-        public static float value { get { return (float)s_Random.NextDouble(); } }
-        public static int Range(int minInclusive, int maxExclusive) { return s_Random.Next(minInclusive, Math.Max(minInclusive, maxExclusive)); }
-        public static float Range(float minInclusive, float maxInclusive) { return minInclusive + (float)s_Random.NextDouble() * (maxInclusive - minInclusive); }
     }
 }
 
