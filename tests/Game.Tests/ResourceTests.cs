@@ -130,8 +130,11 @@ public class ResourceTests
         {
             server.files["pic.png"] = new byte[] { 1, 2, 3 };
             server.files["icon.assetbundle"] = TestHost.BundleBytes(0, ("assets/net/icon.asset", Mat));
+            // Net resources go on while loading is paused, unless they are told to stop too.
+            Mgr.isPause = true;
             var loader = Load("NetImage:" + server.url + "pic.png", "NetImage:" + server.url + "icon.assetbundle");
-            Assert.True(TestHost.Wait(() => loader.isFinish));
+            try { Assert.True(TestHost.Wait(() => loader.isFinish)); }
+            finally { Mgr.isPause = false; }
             var tex = Assert.IsType<Texture2D>(Res("NetImage:" + server.url + "pic.png"));
             Assert.Equal(new byte[] { 1, 2, 3 }, tex.rawData);
             Assert.Equal("icon", Res("NetImage:" + server.url + "icon.assetbundle").name);
