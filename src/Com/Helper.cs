@@ -64,17 +64,11 @@ namespace Com
         /// </summary>
         public static void HttpUploadFile(string url, string filePath, string fileName)
         {
-            byte[] bytes;
             using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var ms = new MemoryStream())
-            {
-                fs.CopyTo(ms);
-                bytes = ms.ToArray();
-            }
             using (var client = new HttpClient())
             using (var content = new MultipartFormDataContent())
             {
-                content.Add(new ByteArrayContent(bytes), "file", fileName);
+                content.Add(new StreamContent(fs), "file", fileName);
                 client.PostAsync(url, content).GetAwaiter().GetResult().EnsureSuccessStatusCode();
             }
         }
