@@ -11,6 +11,11 @@ static class TestHost
 {
     public static readonly string Root;
 
+    /// <summary>Sets the host's paths when the test assembly loads, before any test reads FilePath,
+    /// whatever the order of the test classes.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void Init() => System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TestHost).TypeHandle);
+
     static TestHost()
     {
         Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId).Replace('\\', '/');
