@@ -60,8 +60,8 @@ public class LocalGameObject : ILocalGameObject {
     public float orient {
         get {   return m_Trans.localEulerAngles.y;    }
         set {
-            // With smoothing off the yaw is applied at once; with it on, the value is only stored
-            // as the target for later smoothing.
+            // With smoothing off the yaw is applied at once; with it on, the value is stored as the
+            // target that Update turns toward.
             if (!openSmooth) {
                 Vector3 rotation = m_Trans.localEulerAngles;
                 rotation.y = value;
@@ -125,8 +125,19 @@ public class LocalGameObject : ILocalGameObject {
         }
     }
 
+    /// <summary>
+    /// Turns the yaw toward the smoothing target, once a frame from LocalMonobehaivor.
+    /// </summary>
     public void Update(float deltaTime) {
-        
+        if (!m_IsNeedSmoothOrient) {
+            return;
+        }
+        Vector3 rotation = m_Trans.localEulerAngles;
+        rotation.y = Mathf.SmoothDampAngle(rotation.y, m_FinalOrient, ref m_OrientVelocity.y, m_OrientSmoothTime, m_OrientMaxSmoothSpeed, deltaTime);
+        m_Trans.localEulerAngles = rotation;
+        if (Mathf.Abs(Mathf.DeltaAngle(rotation.y, m_FinalOrient)) < 0.01f) {
+            m_IsNeedSmoothOrient = false;
+        }
     }
 
     private List<Vector3> m_PathList = new List<Vector3>();

@@ -106,6 +106,19 @@ namespace FireEngine {
             }
         }
 
+        /// <summary>
+        /// Drops the last matching entry still waiting for the dispatch to end; false if none.
+        /// </summary>
+        public bool RemovePending(object func) {
+            for (int i = m_Pending.Count - 1; i >= 0; i--) {
+                if (Equals(m_Pending[i].callBack.Func, func)) {
+                    m_Pending.RemoveAt(i);
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public void Add(CLogicCallBackSet other) {
             if (other == null || other.m_List.Count <= 0) {
                 return;

@@ -77,6 +77,10 @@ namespace FireEngine {
             }
 
             var callBackSet = m_CommandCB[commandID];
+            // Handlers still waiting for a dispatch to end are the newest, so they go first.
+            if (callBackSet.RemovePending(func)) {
+                return true;
+            }
             // Searches from the back and marks only one match, so a handler added twice needs two
             // removals.
             for (int i = callBackSet.count - 1; i >= 0; i--) {

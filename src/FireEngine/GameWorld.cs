@@ -50,6 +50,9 @@ namespace FireEngine {
         public void Close() {
             logicModuleSet.Close();
         }
+        public void Reset() {
+            logicModuleSet.Reset();
+        }
         private void OnDebugFatal(string message) {
         }
         private void OnDebugAssert(string message) {

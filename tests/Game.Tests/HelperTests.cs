@@ -240,6 +240,25 @@ public class HelperTests
     }
 
     [Fact]
+    public void Smoothed_orient_turns_over_frames_and_a_forced_orient_stops_it()
+    {
+        TestHost.Launch();
+        var obj = new LocalGameObject(GameWorld.gameKernel, "Turner", null);
+        obj.orient = 90;
+        obj.openSmooth = true;
+        obj.orient = 45;
+        Player.Frame();
+        Assert.InRange(obj.orient, 45.1f, 89.9f);
+        TestHost.Frames(29);
+        Assert.Equal(45f, obj.orient, 1);
+        obj.orient = 300;
+        obj.SetForceOrient(30);
+        TestHost.Frames(5);
+        Assert.Equal(30f, obj.orient);
+        obj.DestroySelf();
+    }
+
+    [Fact]
     public void Performance_and_modules_dump_into_a_list()
     {
         TestHost.Launch();

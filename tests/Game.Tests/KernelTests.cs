@@ -117,6 +117,42 @@ public class KernelTests
         Assert.Equal(new[] { "C", "A", "B" }, seen);
     }
 
+    [Fact]
+    public void Handler_added_and_removed_during_one_dispatch_is_gone()
+    {
+        StartWorld();
+        var kernel = GameWorld.gameKernel;
+        var seen = new List<string>();
+        LogicEventCallBack temp = args => seen.Add("temp");
+        bool added = false;
+        kernel.AddDynamicCommand(7, args =>
+        {
+            seen.Add("first");
+            if (!added) { added = true; kernel.AddDynamicCommand(7, temp, 5); kernel.RemoveDynamicCommand(7, temp); }
+        }, 0);
+
+        kernel.CommandDynamic(7);
+        seen.Clear();
+        kernel.CommandDynamic(7);
+        Assert.Equal(new[] { "first" }, seen);
+    }
+
+    [Fact]
+    public void World_reset_runs_the_modules_reset()
+    {
+        TestHost.Launch();
+        var logs = new List<string>();
+        Application.LogCallback cb = (msg, stack, type) => logs.Add(msg);
+        Application.logMessageReceived += cb;
+        List<string> errors;
+        try { errors = TestHost.Errors(() => { Com.GameLauncher.gameWorld.Reset(); TestHost.Frames(3); }); }
+        finally { Application.logMessageReceived -= cb; }
+        Assert.Empty(errors);
+        Assert.Contains(logs, l => l.StartsWith("[WorkNode::Start]OnResetNode"));
+        Assert.Contains(logs, l => l.StartsWith("[WorkNode::OnEnd]OnResetNode"));
+        Assert.False(Com.UIModule.S.IsOpened(Com.UIID.LoginPanel));
+    }
+
     static IEnumerator Count(List<int> ticks)
     {
         for (int i = 0; i < 3; i++)
