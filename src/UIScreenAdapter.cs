@@ -20,8 +20,16 @@ public class UIScreenAdapter : MonoBehaviour
     int m_ScreenWidth;
     int m_ScreenHeight;
 
+    /// <summary>
+    /// Sets the live adapter's offset to percent (0 to 1) of the range's top, 200; its Update
+    /// applies it.
+    /// </summary>
     public static void RefreshNotch(float percent)
     {
+        if (m_Instance != null)
+        {
+            m_Instance.m_OffsetX = (int)(percent * 200);
+        }
     }
 
     void Awake()

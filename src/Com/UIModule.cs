@@ -481,7 +481,7 @@ namespace Com
                 return false;
             if (m_PanelAlwaysVisibleFlags[indexid])
                 return true;
-            return m_PanelVisibleFlags[indexid];
+            return m_PanelVisibleFlags[indexid] && m_PanelInteractFlags[indexid];
         }
 
         /// <summary>
@@ -1128,7 +1128,7 @@ namespace Com
         }
 
         /// <summary>
-        /// Visibility flags are all reset to true; the always-visible and interactive flags are
+        /// Visibility and interactive flags are all reset to true; the always-visible flags are
         /// left as they are.
         /// </summary>
         private void ResetVisible()
@@ -1136,6 +1136,7 @@ namespace Com
             for (int i = 0; i < m_PanelVisibleFlags.Length; ++i)
             {
                 m_PanelVisibleFlags[i] = true;
+                m_PanelInteractFlags[i] = true;
             }
         }
 

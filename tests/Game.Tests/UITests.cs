@@ -245,6 +245,23 @@ public class UITests
     }
 
     [Fact]
+    public void Interact_flag_turns_one_panels_raycasters_off_and_on()
+    {
+        var ui = Panels.Start();
+        var bag = Panels.Open<TestPanel>(Panels.Single);
+        var other = Panels.Open<TestPanel>(Panels.Multi);
+        ui.SetPanelInteract(Panels.Single, false);
+        Player.Frame();
+        Assert.False(ui.IsPanelInteract(Panels.Single));
+        Assert.False(bag.GetComponent<GraphicRaycaster>().enabled);
+        Assert.True(ui.IsPanelInteract(Panels.Multi));
+        Assert.True(other.GetComponent<GraphicRaycaster>().enabled);
+        ui.SetPanelInteract(Panels.Single, true);
+        Player.Frame();
+        Assert.True(bag.GetComponent<GraphicRaycaster>().enabled);
+    }
+
+    [Fact]
     public void Pages_attach_detach_receive_events_and_tick_timers()
     {
         var ui = Panels.Start();
@@ -326,6 +343,21 @@ public class UITests
         Player.Frame();
         Assert.Equal(2600f / 2340f, go.transform.Find("Bg").localScale.x, 3);
         Screen.orientation = ScreenOrientation.LandscapeLeft;
+        Object.Destroy(go);
+    }
+
+    [Fact]
+    public void Notch_share_sets_the_live_adapters_offset()
+    {
+        Panels.Start();
+        var go = (GameObject)Object.Instantiate(Resources.Load(TestHost.Asset("Tests/NotchAdapter",
+            "{\"rect\": true, \"components\": [{\"type\": \"UIScreenAdapter\", \"fields\": {\"m_PanelRoots\": [{\"ref\": \"A\"}, {\"ref\": \"B\"}], \"m_OffsetX\": 40}}]," +
+            " \"children\": [{\"name\": \"A\", \"rect\": true}, {\"name\": \"B\", \"rect\": true}]}")));
+        UIScreenAdapter.RefreshNotch(0.5f);
+        TestHost.Frames(2);
+        Assert.Equal(100f, ((RectTransform)go.transform.Find("A")).offsetMin.x);
+        Assert.Equal(100f, ((RectTransform)go.transform.Find("B")).offsetMin.x);
+        Assert.Equal(100, UIScreenAdapter.offsetX);
         Object.Destroy(go);
     }
 
