@@ -46,7 +46,7 @@ namespace Com
         /// </summary>
         private int m_MaxNetResLoadingCount = 6;
 
-        private float m_LastLowMemoryTime;
+        private float m_LastLowMemoryTime = -10.0f;
         
         private int m_NetLoadingCount;
         private int m_NormalLoadingCount;

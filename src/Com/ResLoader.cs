@@ -131,6 +131,7 @@ namespace Com
             {
                 m_ResCallBacks.Remove(fullName);
             }
+            CheckDone();
         }
 
         /// <summary>
@@ -184,6 +185,7 @@ namespace Com
             {
                 TLogicModule<ResLoadMgr>.S.ReleaseResList(s_TempRemoveList, m_OnResLoadedRun);
             }
+            CheckDone();
         }
         /// <summary>
         /// 开始加载.
@@ -295,19 +297,20 @@ namespace Com
             
             if (m_LoadedCount == m_LoadList.Count)
             {
-                // The completion callback is cleared after it runs, so it fires at most once per
-                // StartLoad.
+                // The completion callback is cleared before it runs, so it fires at most once per
+                // StartLoad, even when it calls Remove itself.
                 if (m_CallBack != null)
                 {
+                    Run callBack = m_CallBack;
+                    m_CallBack = null;
                     try
                     {
-                        m_CallBack.Invoke();
+                        callBack.Invoke();
                     }
                     catch (Exception ex)
                     {
                         Debugger.LogException(ex);
                     }
-                    m_CallBack = null;
                 }
             }
         }

@@ -58,6 +58,34 @@ public class ResourceTests
     }
 
     [Fact]
+    public void Removing_or_replacing_names_recounts_the_loader_and_completes_it_once()
+    {
+        TestHost.Launch();
+        TestHost.Asset("Tests/CountA", Mat);
+        TestHost.Asset("Tests/CountB", Mat);
+        var first = Load("Resources/Tests/CountA", "Resources/Tests/CountB");
+        Assert.True(Player.RunUntil(() => first.isFinish, 10));
+        var loader = new ResLoader();
+        int done = 0;
+        Mgr.isPause = true;
+        try
+        {
+            loader.AddResList(new List<string> { "Resources/Tests/CountA", "Resources/Tests/CountB", "Resources/Tests/CountC" });
+            loader.StartLoad(() => { done++; loader.Remove("Resources/Tests/CountA"); });
+            Assert.False(loader.isFinish);
+            // The only pending name goes; the completion, which itself removes a name, runs once.
+            loader.Remove("Resources/Tests/CountC");
+        }
+        finally { Mgr.isPause = false; }
+        Assert.Equal(1, done);
+        Assert.True(loader.isFinish);
+        Assert.Equal(1f, loader.progress);
+
+        first.ReplaceResList(new List<string> { "Resources/Tests/CountA" });
+        Assert.Equal(1f, first.progress);
+    }
+
+    [Fact]
     public void Bundle_assets_load_after_their_dependencies_by_star_path_or_fragment()
     {
         TestHost.Streaming(AssetBundleDBMgr.DB_FILE_NAME, Encoding.UTF8.GetBytes(
@@ -170,6 +198,28 @@ public class ResourceTests
         // The release timers free it as frames run.
         TestHost.Frames(70);
         Assert.True(Res("Resources/Tests/Rel2") == null);
+    }
+
+    [Fact]
+    public void Low_memory_right_after_start_releases_then_holds_off()
+    {
+        TestHost.Launch();
+        TestHost.Asset("Tests/Low", Mat);
+        // A manager of its own, just started: the shared one has seen low memory in other tests.
+        var mgr = new ResLoadMgr();
+        mgr.SetKernel(GameWorld.gameKernel);
+        mgr.Init();
+        var names = new List<string> { "Resources/Tests/Low" };
+        for (int i = 0; i < 2; i++)
+        {
+            mgr.LoadRes(names[0], null, null);
+            mgr.TryLoadSync(names[0]);
+            Assert.True(mgr.IsResLoadFinished(names[0]));
+            mgr.ReleaseResList(names, null);
+            Application.RaiseLowMemory();
+            // Released the first time; a second warning within ten seconds is skipped.
+            Assert.Equal(i == 1, mgr.IsResLoadFinished(names[0]));
+        }
     }
 
     [Fact]
