@@ -65,10 +65,10 @@ namespace Com
                 {
                     return;
                 }
-                // A column unknown to the row gets -1 from GetFieldIndex. A negative index would
-                // fail on m_typeList in the switch below.
+                // A column unknown to the row gets -1 from GetFieldIndex; it goes into extend like
+                // the columns beyond the typed fields.
                 int filedIdx = filedIndex[one_field];
-                if (filedIdx >= m_typeList.Count)
+                if (filedIdx < 0 || filedIdx >= m_typeList.Count)
                 {
                     if (m_TDUniversallySet == TDUniversallySet.empty)
                     {

@@ -204,7 +204,7 @@ namespace Com
                 }
                 this.m_IsParsing = true;
 
-                _m_DataR.CheckFieldMatch( memberInstance.GetFieldHeadIndex() ,"ElementalNpcTable" );
+                _m_DataR.CheckFieldMatch( memberInstance.GetFieldHeadIndex() ,m_tableName );
 
                 for (int i = 0; i < m_RowCount; ++i)
                 {
@@ -453,7 +453,7 @@ namespace Com
 
             if (m_DataCache.ContainsKey(key))
             {
-                Debugger.LogErrorF("Invaild,  TDElementalNpcTable Id already exists {0}", key);
+                Debugger.LogErrorF("Invaild,  {0} Id already exists {1}", m_tableName, key);
                 return;
             }
             m_DataCache.Add(key, memberInstance);

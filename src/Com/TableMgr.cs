@@ -106,7 +106,11 @@ namespace Com
 
             // The worker thread cannot be killed from here. Stopping it is requested and then
             // awaited over frames.
-            m_StopCoroutine = m_Kernel.StartCoroutineGlobal(StopAllCoroutine());
+            Coroutine stopCoroutine = m_Kernel.StartCoroutineGlobal(StopAllCoroutine());
+            // A stop that ended at once has already cleared the handle, so it is kept only while
+            // the stop is still under way.
+            if (m_IsLoading)
+                m_StopCoroutine = stopCoroutine;
         }
 
         /// <summary>
@@ -316,12 +320,11 @@ namespace Com
                 m_TableThreadWork.Start();
                 while (m_TableThreadWork.isDone == false)
                 {
-                    // Share of finished jobs. 15 of 60 gives 0.25.
-                    m_TableReadProgress = m_TableThreadWork.finishedCount * 1.0f / (m_TableThreadWork.readMaxCount) * 1.0f;
+                    m_TableReadProgress = GetThreadWorkProgress();
                     yield return null;
                 }
                 // The last share, since the loop above may not see the work's final count.
-                m_TableReadProgress = m_TableThreadWork.finishedCount * 1.0f / (m_TableThreadWork.readMaxCount) * 1.0f;
+                m_TableReadProgress = GetThreadWorkProgress();
 
                 // Raw bytes and ranges are released as soon as the thread work is done, before
                 // onPostParse runs.
@@ -350,6 +353,15 @@ namespace Com
             m_IsLoading = false;
 
             Debugger.LogInfo("[Table Read]delay read end");
+        }
+
+        /// <summary>
+        /// Share of finished jobs. 15 of 60 gives 0.25; no jobs means the phase is complete.
+        /// </summary>
+        private float GetThreadWorkProgress()
+        {
+            int readMaxCount = m_TableThreadWork.readMaxCount;
+            return readMaxCount == 0 ? 1.0f : m_TableThreadWork.finishedCount * 1.0f / readMaxCount;
         }
 
         private IEnumerator ReloadAllCoroutine()

@@ -181,6 +181,57 @@ public class TableTests
     }
 
     [Fact]
+    public void A_delayed_read_with_no_delayed_tables_ends_complete()
+    {
+        TestHost.Launch();
+        Xc.Register(("language", Xc.Language(("Com_OK", "OK"))));
+        Mgr.PreRead();
+        Mgr.DelayRead();
+        LoadUntilDone();
+        Assert.Equal(1f, Mgr.tableReadProgress);
+    }
+
+    [Fact]
+    public void Each_StopRead_stops_the_phase_at_once()
+    {
+        TestHost.Launch();
+        LoadUntilDone();
+        Xc.Register(("language", Xc.Language(("Com_OK", "Stopped"))));
+        for (int i = 0; i < 2; i++)
+        {
+            Mgr.PreRead();
+            Assert.True(Mgr.isLoading);
+            Mgr.StopRead();
+            Assert.False(Mgr.isLoading);
+        }
+        TestHost.Frames(5);
+        Assert.False(Mgr.isLoading);
+        Assert.NotEqual("Stopped", TDLanguageTable.S.Get("Com_OK"));
+    }
+
+    [Fact]
+    public void A_column_the_row_does_not_know_goes_into_extend()
+    {
+        TestHost.Launch();
+        Xc.Register(("language", Xc.Language(("Com_OK", "OK"))), ("x", Xc.Table(new[] { "int", "string", "float", "string" },
+            new[] { "Id", "Name", "Power", "Note" }, new object[] { 7, "bow", 1f, "long range" })));
+        TableConfig.delayLoadTableArray = new[] { XTable.S.metaData };
+        try
+        {
+            Mgr.PreRead();
+            Mgr.DelayRead();
+            LoadUntilDone();
+        }
+        finally
+        {
+            TableConfig.delayLoadTableArray = new TDTableMetaData[0];
+        }
+        var row = XTable.S.GetData(7);
+        Assert.Equal("bow", row.name);
+        Assert.Equal("long range", row.extend.GetString("Note"));
+    }
+
+    [Fact]
     public void Rows_are_found_by_key_and_read_all_tables_list_them()
     {
         TestHost.Launch();
