@@ -26,7 +26,7 @@ namespace Com
             {
                 return null;
             }
-            return FindGameObject(null, subPath, 0, build);
+            return FindGameObject(root, subPath, 0, build);
         }
 
         public static GameObject FindGameObject(GameObject root, string[] subPath, int index, bool build)

@@ -15,13 +15,14 @@ namespace Com
         public static string SafeFormat(this string format, params object[] args)
         {
             if (format == null) return string.Empty;
+            if (args == null) return format;
             try
             {
                 return string.Format(format, args);
             }
             catch (FormatException)
             {
-                return args == null ? format : format + " " + string.Join(" ", args);
+                return format + " " + string.Join(" ", args);
             }
         }
 

@@ -143,7 +143,7 @@ namespace Com
             try
             {
                 // Only int-typed values pass; a long, a double or a missing key gives 0.
-                return (int)data[name];
+                return data[name].IsInt ? (int)data[name] : 0;
             }
             catch (Exception)
             {

@@ -174,9 +174,12 @@ namespace Com
         {
             try
             {
-                // LitJson's int cast only accepts int-typed values, so a long or a number with a
-                // decimal point returns defaultValue.
-                return (int)m_Data[name];
+                // Only int-typed values pass, so a long or a number with a decimal point returns
+                // defaultValue.
+                if (m_Data[name].IsInt)
+                {
+                    return (int)m_Data[name];
+                }
             }
             catch (Exception)
             {

@@ -102,7 +102,7 @@ namespace Com
             {
                 // Every step reseeds from newSeed, so a given seed and length always give the same
                 // order, and the global seed is left unchanged.
-                index = Range(i, list.Count - 1, newSeed);
+                index = Range(i, list.Count, newSeed);
                 tmp = list[index];
                 list[index] = list[i];
                 list[i] = tmp;

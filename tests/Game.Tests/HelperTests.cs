@@ -67,6 +67,17 @@ public class HelperTests
     }
 
     [Fact]
+    public void Json_ints_refuse_a_long()
+    {
+        var data = JsonHelper.SafeGetJsonData("{\"big\":9000000000,\"lv\":5}");
+        Assert.Equal(0, JsonHelper.QueryInt(data, "big"));
+        Assert.Equal(5, JsonHelper.QueryInt(data, "lv"));
+        JsonQueryer q = data;
+        Assert.Equal(-1, q.GetInt("big", -1));
+        Assert.Equal(5, q.GetInt("lv", -1));
+    }
+
+    [Fact]
     public void Colours_parse_format_convert_and_blend()
     {
         var c = ColorHelper.ParseColorString("#FF8000");
@@ -117,6 +128,12 @@ public class HelperTests
     }
 
     [Fact]
+    public void SafeFormat_with_null_arguments_gives_the_format()
+    {
+        Assert.Equal("x {0}", "x {0}".SafeFormat(null));
+    }
+
+    [Fact]
     public void Random_numbers_follow_the_seed()
     {
         RandomHelpler.seed = 7;
@@ -137,6 +154,16 @@ public class HelperTests
         var items = new List<int> { 1, 2, 3, 4, 5 };
         RandomHelpler.Shuffle(items, 3);
         Assert.Equal(new[] { 1, 2, 3, 4, 5 }, new SortedSet<int>(items));
+    }
+
+    [Fact]
+    public void Seeded_shuffle_can_move_the_last_element()
+    {
+        int moved = 0;
+        for (int seed = 1; seed <= 100; seed++)
+            if (RandomHelpler.Shuffle(new List<int> { 1, 2, 3, 4, 5 }, seed)[4] != 5) moved++;
+        Assert.True(moved > 50, moved + " of 100");
+        Assert.Equal(RandomHelpler.Shuffle(new List<int> { 1, 2, 3, 4, 5 }, 9), RandomHelpler.Shuffle(new List<int> { 1, 2, 3, 4, 5 }, 9));
     }
 
     [Fact]
@@ -176,6 +203,21 @@ public class HelperTests
         Player.Frame(0.05f);
         Assert.Equal(0.05f, system.GetSmoothDeltaTime());
         Time.timeScale = 1;
+    }
+
+    [Fact]
+    public void FindGameObject_looks_and_builds_under_its_root()
+    {
+        TestHost.Launch();
+        var r1 = new GameObject("R1");
+        var r2 = new GameObject("R2");
+        new GameObject("Kid").transform.SetParent(r1.transform);
+        var kid2 = new GameObject("Kid");
+        kid2.transform.SetParent(r2.transform);
+        Assert.Same(kid2, GameObjectHelper.FindGameObject(r2, "Kid", false));
+        Assert.Same(r2.transform, GameObjectHelper.FindGameObject(r2, "Made", true).transform.parent);
+        UnityEngine.Object.Destroy(r1);
+        UnityEngine.Object.Destroy(r2);
     }
 
     [Fact]
