@@ -742,14 +742,14 @@ namespace Com
             foreach(var file in files)
             {
                 string filename = System.IO.Path.GetFileName(file);
-                // Paths are built as rootDir + "/" + the full path that Directory.GetFiles
-                // returns, not paths relative to the resource folder.
-                filePathList.Add(rootDir + "/" + file);
+                // Names are relative to the resource folder: rootDir holds the folders walked so
+                // far, e.g. "extra/" gives "extra/loose.bin".
+                filePathList.Add(rootDir + filename);
             }
             var dirs = Directory.GetDirectories(dirPath);
             foreach(var dir in dirs)
             {
-                string rootPath = System.IO.Path.GetDirectoryName(dir);
+                string rootPath = System.IO.Path.GetFileName(dir);
                 GetFiles(rootDir+rootPath + "/", dir, filePathList);
             }
         }

@@ -72,10 +72,10 @@ namespace Com
         }
 
         /// <summary>
-        /// This hides the base progress, so the value read depends on the static type of the
-        /// reference. A negative value from the request is reported as 0.
+        /// Reads the request's own progress, through either type. A negative value from the request
+        /// is reported as 0.
         /// </summary>
-        public float progress
+        public override float progress
         {
             get {
                 if (m_WebRequest != null)

@@ -76,7 +76,7 @@ namespace Com
             }
         }
 
-        public float progress
+        public virtual float progress
         {
             get
             {
@@ -104,7 +104,8 @@ namespace Com
         {
             get
             {
-                if (!this.isDone) return string.Empty;
+                // A failed download is never moved into place.
+                if (!this.isDone || !string.IsNullOrEmpty(m_Error)) return string.Empty;
                 // The first read moves the temp file into place before the target is read.
                 if (!m_IsFlushed) Flush();
                 if (File.Exists(m_FilePath))
@@ -125,7 +126,7 @@ namespace Com
         {
             get
             {
-                if (!this.isDone) return null;
+                if (!this.isDone || !string.IsNullOrEmpty(m_Error)) return null;
                 if (!m_IsFlushed) Flush();
                 if (File.Exists(m_FilePath))
                 {

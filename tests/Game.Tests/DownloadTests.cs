@@ -131,6 +131,59 @@ public class DownloadTests
     }
 
     [Fact]
+    public void A_download_that_failed_its_check_hands_over_nothing()
+    {
+        TestHost.Launch();
+        using (var server = new TestServer())
+        {
+            server.files["bad.txt"] = C;
+            var path = ResPath + "dl/bad.txt";
+            var bad = Fetch(server.url + "bad.txt", path, A);
+            Assert.Null(bad.data);
+            Assert.Equal(string.Empty, bad.text);
+            Assert.False(File.Exists(path));
+            Assert.Equal(C, Fetch(server.url + "bad.txt", path, C).data);
+        }
+    }
+
+    [Fact]
+    public void A_queued_file_reports_its_progress_while_it_downloads()
+    {
+        TestHost.Launch();
+        using (var server = new TestServer())
+        {
+            var big = new byte[400 * 1024];
+            new System.Random(1).NextBytes(big);
+            server.files["big.bin"] = big;
+            server.halfFile = "big.bin";
+            var dir = ResPath + "half/";
+            Directory.CreateDirectory(dir);
+            var downloader = new UpdateDownloader(1, new List<string> { server.url }, dir);
+            var info = new LRFileInfo("big.bin", 1, big.Length, Md5(big), "big.bin", 0);
+            downloader.AddRes(info);
+            downloader.Start();
+            TestHost.Wait(() => !downloader.isDone && downloader.GetResProgress(info) >= 0.5f, 5);
+            Assert.Equal(0.5f, downloader.GetResProgress(info), 2);
+            server.release.Set();
+            Assert.True(TestHost.Wait(() => downloader.isDone));
+        }
+    }
+
+    [Fact]
+    public void Loose_files_are_recorded_by_their_names_under_Res()
+    {
+        StartWithLists("", "", "");
+        Directory.CreateDirectory(ResPath + "extra");
+        File.WriteAllText(ResPath + "extra/loose.bin", "loose");
+        Lists.DebugRefreshExternalFile();
+        Assert.True(Lists.ExistInExternal("extra/loose.bin"));
+        // Every file under Res/ is now recorded; the next world starts from an empty list.
+        TestHost.Stop();
+        Directory.Delete(ResPath + "extra", true);
+        File.WriteAllText(ResPath + "external_file_list.txt", "");
+    }
+
+    [Fact]
     public void A_queue_downloads_in_parallel_retries_on_the_next_base_url_and_unzips()
     {
         TestHost.Launch();

@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 
 sealed class TestServer : IDisposable
@@ -14,6 +15,9 @@ sealed class TestServer : IDisposable
     public readonly ConcurrentDictionary<string, int> hits = new ConcurrentDictionary<string, int>();
     public readonly ConcurrentQueue<string> posts = new ConcurrentQueue<string>();
     public readonly string url;
+    /// <summary>The file named here is sent half at first, the rest once release is set.</summary>
+    public string halfFile;
+    public readonly ManualResetEventSlim release = new ManualResetEventSlim();
 
     public TestServer()
     {
@@ -44,7 +48,11 @@ sealed class TestServer : IDisposable
             else if (files.TryGetValue(path, out var data))
             {
                 ctx.Response.ContentLength64 = data.Length;
-                ctx.Response.OutputStream.Write(data, 0, data.Length);
+                int half = path == halfFile ? data.Length / 2 : 0;
+                ctx.Response.OutputStream.Write(data, 0, half);
+                ctx.Response.OutputStream.Flush();
+                if (half > 0) release.Wait(10000);
+                ctx.Response.OutputStream.Write(data, half, data.Length - half);
             }
             else ctx.Response.StatusCode = 404;
             ctx.Response.Close();
