@@ -74,7 +74,6 @@ namespace Com
                 m_Kernel.RemoveDynamicCommand(m_DynamicCommandListeners[i].commandID, m_DynamicCommandListeners[i].cb);
             }
             m_DynamicCommandListeners.Clear();
-            m_DynamicCommandListeners.Clear();
         }
 
         public void AddTimer(string timerName, OnTimer cb, float interval)
