@@ -68,7 +68,7 @@ namespace Com
                 // A column unknown to the row gets -1 from GetFieldIndex; it goes into extend like
                 // the columns beyond the typed fields.
                 int filedIdx = filedIndex[one_field];
-                if (filedIdx < 0 || filedIdx >= m_typeList.Count)
+                if (Helper.IsOutOfRange(filedIdx, m_typeList.Count))
                 {
                     if (m_TDUniversallySet == TDUniversallySet.empty)
                     {

@@ -222,7 +222,7 @@ namespace Com
                 catch (Exception)
                 {
                     Debugger.LogErrorF("tester========GetTableByteData wrong! tableName:{0} startIndex:{1} copyLen:{2} dataIndex:{3} dataLen:{4}", tableName, info.startIndex, len, info.dataIndex,
-                        info.dataIndex >= 0 && info.dataIndex < m_AllCfgDataContent.Count && m_AllCfgDataContent[info.dataIndex] != null ? m_AllCfgDataContent[info.dataIndex].Length : -1);
+                        HelperExtend.SafeGetData(m_AllCfgDataContent, info.dataIndex)?.Length ?? -1);
                 }
             }
             return ret_data;
