@@ -51,7 +51,7 @@ namespace UnityEngine
         public static void UnloadAsset(Object assetToUnload)
         {
             if (assetToUnload is GameObject || assetToUnload is Component)
-                throw new ArgumentException("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components / AssetBundles or GameManagers");
+                throw new ArgumentException("only a loose asset can be unloaded");
             if (assetToUnload != null) assetToUnload.m_Destroyed = true;
         }
     }

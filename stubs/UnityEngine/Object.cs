@@ -59,7 +59,7 @@ namespace UnityEngine
         }
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (IsNull(original)) throw new ArgumentException("nothing to copy: original is null");
             return (T)Cloner.Clone(original, parent);
         }
 
