@@ -27,10 +27,10 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        P = 112,
-        LeftControl = 306,
-        LeftAlt = 308,
+        None,
+        P,
+        LeftControl,
+        LeftAlt,
     }
 
     public static class Input
@@ -51,14 +51,14 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
+        OSXEditor,
+        OSXPlayer,
+        WindowsPlayer,
+        WindowsEditor,
+        IPhonePlayer,
+        Android,
+        LinuxPlayer,
+        LinuxEditor,
     }
 
     public static class Application
@@ -92,11 +92,11 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
+        Unknown,
+        Portrait,
+        PortraitUpsideDown,
+        LandscapeLeft,
+        LandscapeRight,
     }
 
     public static class Screen
