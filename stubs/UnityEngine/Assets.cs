@@ -66,7 +66,7 @@ namespace UnityEngine
         {
             if (!File.Exists(path))
             {
-                Debug.LogError("Unable to open archive file: " + path);
+                Debug.LogError("no bundle file at " + path);
                 return null;
             }
             var bytes = File.ReadAllBytes(path);
@@ -102,7 +102,7 @@ namespace UnityEngine
             }
             catch (Exception e) when (e is InvalidDataException || e is ArgumentException)
             {
-                Debug.LogError("Failed to read data for the AssetBundle '" + name + "': " + e.Message);
+                Debug.LogError("bundle " + name + " is unreadable: " + e.Message);
                 return null;
             }
         }

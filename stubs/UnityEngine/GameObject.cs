@@ -186,7 +186,7 @@ namespace UnityEngine
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                Debug.LogError("no coroutine on inactive object " + name);
                 return null;
             }
             return Coroutine.Start(this, routine);
