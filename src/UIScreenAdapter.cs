@@ -36,7 +36,8 @@ public class UIScreenAdapter : MonoBehaviour
     {
         m_Instance = this;
 
-        UpdateScreen();
+        // A new adapter's roots are not inset yet, whatever an earlier adapter applied.
+        UpdateScreen(true);
     }
 
     private void Update()
@@ -44,11 +45,11 @@ public class UIScreenAdapter : MonoBehaviour
         UpdateScreen();
     }
 
-    void UpdateScreen()
+    void UpdateScreen(bool force = false)
     {
-        // Runs every frame, but the panels are touched only when the inspector offset or the
-        // screen orientation changed since the last apply.
-        if (m_CurrentOffsetX == m_OffsetX && m_CurrentOrientation == Screen.orientation)
+        // Runs every frame, but the panels are touched only when forced or when the inspector
+        // offset or the screen orientation changed since the last apply.
+        if (!force && m_CurrentOffsetX == m_OffsetX && m_CurrentOrientation == Screen.orientation)
         {
             return;
         }

@@ -172,7 +172,10 @@ namespace Com
         /// <returns></returns>
         public static Vector4 GetColorFade(UnityEngine.Color startColor, UnityEngine.Color endColor)
         {
-            return new Vector4(endColor.r / startColor.r, endColor.g / startColor.g, endColor.b / startColor.b, 1);
+            // A channel that is 0 in the start colour has no ratio, so its factor stays 1.
+            return new Vector4(startColor.r == 0 ? 1 : endColor.r / startColor.r,
+                startColor.g == 0 ? 1 : endColor.g / startColor.g,
+                startColor.b == 0 ? 1 : endColor.b / startColor.b, 1);
         }
 
         /// <summary>

@@ -82,8 +82,9 @@ namespace Com
             T tmp;
             for (int i = 0; i < list.Count; i++)
             {
-                // Range excludes max, so index lies in 0 to Count-2; with one element it is 0.
-                index = Range(0, list.Count - 1);
+                // Range excludes max, so index lies in 0 to Count-1-i, the slot being filled
+                // included.
+                index = Range(0, list.Count - i);
                 tmp = list[index];
                 list[index] = list[list.Count - 1 - i];
                 list[list.Count - 1 - i] = tmp;
@@ -98,15 +99,18 @@ namespace Com
         {
             int index;
             T tmp;
+            // The draws follow on from newSeed, so a given seed and length always give the same
+            // order, and the global seed is put back afterwards.
+            int cacheSeed = seed;
+            seed = newSeed;
             for (int i = 0; i < list.Count; i++)
             {
-                // Every step reseeds from newSeed, so a given seed and length always give the same
-                // order, and the global seed is left unchanged.
-                index = Range(i, list.Count, newSeed);
+                index = Range(i, list.Count);
                 tmp = list[index];
                 list[index] = list[i];
                 list[i] = tmp;
             }
+            seed = cacheSeed;
             return list;
         }
     }

@@ -77,9 +77,9 @@ namespace Com
             set {
                 if (m_IsVisible == value) return;
 
-                // Only when going from visible to hidden is the current position saved, so a
-                // second hide never overwrites it with a hidden-state position.
-                if (m_IsVisible)
+                // Only when a created panel goes from visible to hidden is its current position
+                // saved, so a second hide never overwrites it with a hidden-state position.
+                if (m_IsVisible && m_Panel != null)
                 {
                     if (m_Panel.transform is RectTransform) {
                         m_OriginalPos = (m_Panel.transform as RectTransform).anchoredPosition;
@@ -674,9 +674,10 @@ namespace Com
             {
                 var innerPage = innerPageList[i];
                 if (innerPage == pageInfo.page) continue;
-                // On a name miss GetInnerPageUIData registers a new entry and looks it up again,
-                // so a nested page without data is skipped only if that fails.
-                var innerPageData = GetInnerPageUIData(pageInfo.page.name, innerPage.name);
+                // Keyed by the prefab's name, since the instance carries a clone suffix. On a name
+                // miss GetInnerPageUIData registers a new entry and looks it up again, so a nested
+                // page without data is skipped only if that fails.
+                var innerPageData = GetInnerPageUIData(resObj.name, innerPage.name);
                 if (innerPageData == null) 
                     continue;
                 var innerPageInfo = new PageInfo(innerPageData.uiID);

@@ -99,6 +99,8 @@ public class HelperTests
         Assert.Equal(Color.white, ColorHelper.GetSoulForceNameColor(-1));
         Assert.Equal(Color.white, ColorHelper.GetHeroJobNameColor(7));
         Assert.Equal(ColorHelper.GetItemTipsTopBgColor(0), ColorHelper.GetItemTipsTopBgColor(-1));
+        // A channel the start colour lacks is left as it is.
+        Assert.Equal(new Vector4(0.5f, 1, 1, 1), ColorHelper.GetColorFade(new Color(1, 0, 0, 1), new Color(0.5f, 0.5f, 0.5f, 1)));
     }
 
     [Fact]
@@ -157,8 +159,15 @@ public class HelperTests
     }
 
     [Fact]
-    public void Seeded_shuffle_can_move_the_last_element()
+    public void Shuffles_reach_every_order_and_a_seed_repeats_its_order()
     {
+        RandomHelpler.seed = 5;
+        var orders = new HashSet<string>();
+        for (int i = 0; i < 200; i++) orders.Add(string.Join(",", RandomHelpler.Shuffle(new List<int> { 1, 2, 3 })));
+        Assert.Equal(6, orders.Count);
+        orders.Clear();
+        for (int seed = 1; seed <= 500; seed++) orders.Add(string.Join(",", RandomHelpler.Shuffle(new List<int> { 1, 2, 3, 4 }, seed)));
+        Assert.Equal(24, orders.Count);
         int moved = 0;
         for (int seed = 1; seed <= 100; seed++)
             if (RandomHelpler.Shuffle(new List<int> { 1, 2, 3, 4, 5 }, seed)[4] != 5) moved++;

@@ -35,7 +35,7 @@ static class Panels
 {
     public const UIID Single = (UIID)2100, Multi = (UIID)2101, Cached = (UIID)2102, Standard = (UIID)2103,
         Sorted = (UIID)2104, Page = (UIID)2105, Fade = (UIID)2106, Shrink = (UIID)2107, FadeShrink = (UIID)2108,
-        Nested = (UIID)2109, Masked = (UIID)2110;
+        Nested = (UIID)2109, Masked = (UIID)2110, NestedInner = UIID.InnerPageBegin + 1000;
 
     static string Panel(string type, string fields = "{}", string children = "[]")
     {
@@ -63,6 +63,7 @@ static class Panels
         Add(Nested, "Nested", typeof(TestPanel), Panel("TestPanel", "{}",
             "[{\"name\": \"Inner\", \"rect\": true, \"components\": [{\"type\": \"TestPage\"}]}]"));
         Add(Masked, "Masked", typeof(TestPanel), Panel("TestPanel", "{\"m_HideMask\": \"Hide\"}"));
+        UIDataTable.Add(new InnerPageData(NestedInner, typeof(TestPage), "Nested:Inner"));
     }
 
     /// <summary>A started world, with the test rows registered and only the login panel open.</summary>
@@ -242,6 +243,10 @@ public class UITests
         Assert.Same(ui.uiRoot.topUIPanelRoot, lower.transform.parent);
         Assert.True(lower.GetComponent<GraphicRaycaster>().enabled);
         ui.SetPanelsInTopCamera(null);
+
+        // Hiding a panel that has not been created yet only records the flag.
+        var notCreated = new UIPanelActive(GameWorld.gameKernel, Panels.Single) { isVisible = false };
+        Assert.False(notCreated.isVisible);
     }
 
     [Fact]
@@ -267,7 +272,7 @@ public class UITests
         var ui = Panels.Start();
         var panel = Panels.Open<TestPanel>(Panels.Nested);
         var inner = panel.FindPage<TestPage>();
-        Assert.NotNull(inner);
+        Assert.Equal(Panels.NestedInner, inner.pageUIID);
         Assert.Equal(1, inner.opens);
 
         AbstractPage attached = null;
@@ -335,6 +340,10 @@ public class UITests
         var edge = (RectTransform)go.transform.Find("Root/Edge");
         Assert.Equal(new Vector2(40, 0), panelRoot.offsetMin);
         Assert.Equal(new Vector2(-40, 0), edge.offsetMin);
+        // A second adapter with the same offset, as after a scene load, insets its own roots too.
+        var again = (GameObject)Object.Instantiate(Resources.Load("Tests/Adapter"));
+        Assert.Equal(new Vector2(40, 0), ((RectTransform)again.transform.Find("Root")).offsetMin);
+        Object.Destroy(again);
         Screen.orientation = ScreenOrientation.LandscapeRight;
         Player.Frame();
         Assert.Equal(new Vector2(40, 0), edge.offsetMax);
