@@ -100,18 +100,18 @@ namespace Com
         StarDigTreasureAutoDig = 2044, //星际挖宝自动挖宝
         SoulCardProficieny = 2045, //武魂印记技艺
         /// <summary>
-        /// Same value 2045 as SoulCardProficieny, so the two names refer to one stored key.
+        /// Its own id after the last one, so it no longer shares SoulCardProficieny's stored key.
         /// </summary>
-        EquipRecoinCheck = 2045,        //装备随机洗练选中存储
+        EquipRecoinCheck = 2050,        //装备随机洗练选中存储
         EquipRecoinReplaceCheck = 2046, //装备随机洗练替换选中存储
         AllServerKoiyRP = 2047,   // 人鱼之缘报名红点
         MyAuctionItems = 2048,          // 我的寄售
         MookjongChange = 2049,//木桩保存
 
         /// <summary>
-        /// Max follows the last entry, so it equals 2050, the value after 2049.
+        /// One past the highest id, EquipRecoinCheck's 2050.
         /// </summary>
-        Max,
+        Max = 2051,
     }
 
     /// <summary>

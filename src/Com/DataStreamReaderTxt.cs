@@ -375,9 +375,8 @@ namespace Com
         }
 
         /// <summary>
-        /// Skips fields from the current column, not from column 0, so the target is reached only
-        /// when m_CurCol is 0 on entry. The callers' CacheState and RestoreState put the cursor
-        /// back afterwards.
+        /// Skips fields from column 0 of the current row, whatever was read before. The callers'
+        /// CacheState and RestoreState put the cursor back afterwards.
         /// </summary>
         private bool SkipToCurRowSchemeNameCol(string name)
         {
@@ -391,6 +390,7 @@ namespace Com
                 return false;
             }
 
+            m_CurCol = 0;
             for (int i = 0; i < col; i++)
             {
                 SkipField();

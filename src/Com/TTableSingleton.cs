@@ -244,6 +244,8 @@ namespace Com
             }
             catch (System.Exception ex)
             {
+                // Rows indexed before the failure stay readable.
+                this.m_IsParsing = false;
                 Debug.LogError(string.Format("DelayParse error table name is {0} and error info is {1}", m_tableName, ex.Message));
             }
 

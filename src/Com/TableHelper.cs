@@ -38,11 +38,11 @@ namespace Com {
         }
 
         /// <summary>
-        /// Parses with the current culture's number format; failure yields 0.
+        /// Parses with the invariant number format, as table files are written; failure yields 0.
         /// </summary>
         public static float ToFloat(string value) {
             float val = 0;
-            float.TryParse(value, out val);
+            float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out val);
             return val;
         }
 

@@ -82,11 +82,6 @@ namespace Com
             if (m_IsLoading == false)
                 return;
 
-            // A stop is already under way. Starting a second one would lose the first one's
-            // handle.
-            if (m_StopCoroutine != null)
-                return;
-
             if (m_ReadCoroutine != null)
             {
                 m_Kernel.StopCoroutineGlobal(m_ReadCoroutine);
@@ -103,6 +98,11 @@ namespace Com
                 m_Kernel.StopCoroutineGlobal(m_ReloadCoroutine);
                 m_ReloadCoroutine = null;
             }
+
+            // A stop is already under way. Starting a second one would lose the first one's
+            // handle; the phase coroutines started since are stopped above.
+            if (m_StopCoroutine != null)
+                return;
 
             // The worker thread cannot be killed from here. Stopping it is requested and then
             // awaited over frames.
@@ -202,8 +202,8 @@ namespace Com
         }
 
         /// <summary>
-        /// endIndex is inclusive. Start 100 and end 149 copy 50 bytes. An unregistered name returns
-        /// null.
+        /// endIndex is inclusive. Start 100 and end 149 copy 50 bytes. An unregistered name, or a
+        /// range the copy fails on, returns null.
         /// </summary>
         public byte[] GetTableByteData(string tableName)
         {
@@ -221,6 +221,7 @@ namespace Com
                 }
                 catch (Exception)
                 {
+                    ret_data = null;
                     Debugger.LogErrorF("tester========GetTableByteData wrong! tableName:{0} startIndex:{1} copyLen:{2} dataIndex:{3} dataLen:{4}", tableName, info.startIndex, len, info.dataIndex,
                         HelperExtend.SafeGetData(m_AllCfgDataContent, info.dataIndex)?.Length ?? -1);
                 }
@@ -397,6 +398,7 @@ namespace Com
 
             m_StopCoroutine = null;
             m_IsLoading = false;
+            m_IsLoadingBeforeLogin = false;
 
             Debugger.LogInfo("[Table Read]stop all end");
 

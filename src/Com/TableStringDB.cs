@@ -35,8 +35,9 @@ namespace Com
             int hash = str.GetHashCode() & SUB_HASH_MASK;
 
             // The first string for a hash goes only into the temp map and returns the bare hash,
-            // which is index 0. A second call for that hash moves it into a list.
-            if (true == m_TempCache.ContainsKey(hash))
+            // which is index 0. A second call for that hash moves it into a list, and a hash that
+            // has a list keeps using it after CleanTemp.
+            if (true == m_TempCache.ContainsKey(hash) || m_Cache.ContainsKey(hash))
             {
                 List<string> list = null;
                 if (m_Cache.TryGetValue(hash, out list))
@@ -91,7 +92,8 @@ namespace Com
             List<string> list = null;
             if (m_Cache.TryGetValue(hash, out list))
             {
-                int index = list.IndexOf(str);
+                // Searched from index 1 for hash 0, as GenHashCode does.
+                int index = list.IndexOf(str, 0 != hash ? 0 : 1);
                 if (-1 == index)
                 {
                     return 0;
@@ -115,9 +117,8 @@ namespace Com
             }
 
             int hash = stringHashCode & SUB_HASH_MASK;
-            // Arithmetic shift, so a code with bit 31 set gives a negative index, which is
-            // rejected below.
-            int index = stringHashCode >> SUB_INDEX_SHFIT_COUNT;
+            // Unsigned shift, so indexes 32 to 63, which set bit 31, stay positive.
+            int index = (int)((uint)stringHashCode >> SUB_INDEX_SHFIT_COUNT);
 
             string ret = string.Empty;
             List<string> list = null;

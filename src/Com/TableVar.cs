@@ -234,10 +234,10 @@ namespace Com {
 		}
 
 		/// <summary>
-		/// This is true for every non-String kind as well as for a String of length 0.
+		/// This is true for every non-String kind as well as for a null String or one of length 0.
 		/// </summary>
 		private bool IsEmptyString() {
-			return m_TableVarType != TableVarType.String || stringValue.Length <= 0;
+			return m_TableVarType != TableVarType.String || string.IsNullOrEmpty(stringValue);
 		}
 	}
 

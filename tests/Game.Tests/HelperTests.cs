@@ -120,6 +120,10 @@ public class HelperTests
         Assert.Equal(1L << 40, TableHelper.ToInt64((1L << 40).ToString()));
         Assert.Equal(new Vector2(1.5f, 2), TableHelper.ToVector2("1.5,2"));
         Assert.Equal(new Vector3(1, 2, 3), TableHelper.ToVector3("1,2,3"));
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(2.5f, TableHelper.ToFloat("2.5")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal("a-1", "{0}-{1}".SafeFormat("a", 1));
         Assert.Equal("{0}-{1} a", "{0}-{1}".SafeFormat("a"));
         Assert.True(((string)null).IsNullOrEmpty());
@@ -202,6 +206,7 @@ public class HelperTests
         Assert.True(TimeSliceUtils.CanWork(TimeSliceUtils.Type.ResUpdate));
 
         var system = LocalSystem.S;
+        Assert.Equal(Enum.GetNames(typeof(ConfigKey)).Length, new HashSet<int>((int[])Enum.GetValues(typeof(ConfigKey))).Count);
         system.SaveLocalDataInt("k", 5);
         Assert.Equal(5, system.ReadLocalDataInt("k"));
         Assert.Equal(0, system.ReadLocalDataInt("none"));

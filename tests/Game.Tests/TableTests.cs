@@ -330,6 +330,7 @@ public class TableTests
         Assert.Equal(new Vector3(1, 2, 3), r.ReadVector3());
         r.SkipToNextDataRow();
         r.ParseDataRowHead();
+        Assert.Equal(2, r.ReadInt());
         Assert.Equal("shield", r.ReadCurRowString("Name"));
         Assert.Equal(new Vector3(4, 5, 6), r.ReadCurRowVector3("Pos"));
     }
@@ -381,6 +382,7 @@ public class TableTests
         int single = TableStringDB.GenHashCode("lonely");
         TableStringDB.CleanTemp();
         Assert.Equal(b, TableStringDB.GetStr(codeB));
+        Assert.Equal(codeB, TableStringDB.GenHashCode(b));
         Assert.Single(TestHost.Errors(() => TableStringDB.GetStr(single)));
         TableStringDB.CleanAll();
         Assert.Single(TestHost.Errors(() => TableStringDB.GetStr(codeB)));
@@ -395,6 +397,11 @@ public class TableTests
         Assert.Equal(new Vector3(5, 5, 5), set.GetVector3("V"));
         Assert.Equal(9, set.GetInt("Missing", 9));
         Assert.Equal(0f, set.GetFloat("N"));
+
+        var vars = new TableVarList(1);
+        vars.SetString(0, "a");
+        vars.SetString(0, null);
+        Assert.True(vars.GetTableVar(0).StringEquals(new TableVar("")));
     }
 
     [Fact]
@@ -415,7 +422,7 @@ public class TableTests
 
         Xc.Register(("bad", new byte[4]));
         Mgr.AddTableParseInfo("far", 10, 20, 0);
-        errors = TestHost.Errors(() => Assert.NotNull(Mgr.GetTableByteData("far")));
+        errors = TestHost.Errors(() => Assert.Null(Mgr.GetTableByteData("far")));
         Assert.Single(errors);
     }
 }
