@@ -195,7 +195,9 @@ public class AssetDependDB : ScriptableObject
     /// </summary>
     public void Dump(string filePath)
     {
-        if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
+        // A bare file name has no folder part, and the current folder needs no creating.
+        if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(filePath))
+            && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
         {
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
         }

@@ -81,6 +81,8 @@ namespace Com
             if(m_FileWriteState!=null)
             {
                 m_FileWriteState.Close();
+                // The next Load opens the state file anew through hasLastFailedFile.
+                m_FileWriteState = null;
             }
         }
         /// <summary>
@@ -557,7 +559,8 @@ namespace Com
         }
         int GetServerVersion(string fileName)
         {
-            if (m_ServerFileList.ContainsKey(fileName))
+            // No server list is loaded until one has been saved.
+            if (m_ServerFileList != null && m_ServerFileList.ContainsKey(fileName))
             {
                 return m_ServerFileList[fileName].version;
             }

@@ -27,12 +27,13 @@ namespace Com
 
         public override void Flush()
         {
-            // Runs only after the request has ended, and only once.
+            // Runs only after the request has ended, and only once. A failed download is never
+            // moved into place, so the target keeps its old content.
             if (!isDone || m_IsFlushed) return;
             try {
                 // The target is deleted only when a temp file is there to replace it, because
                 // File.Move throws if the destination exists.
-                if (File.Exists(m_FilePath) && File.Exists(m_TempFilePath)){
+                if (string.IsNullOrEmpty(m_Error) && File.Exists(m_FilePath) && File.Exists(m_TempFilePath)){
                     File.Delete(m_FilePath);
                 }
             } catch (Exception ex) {
@@ -40,10 +41,11 @@ namespace Com
             }
 
             try {
-                if (File.Exists(m_TempFilePath)) {
+                if (string.IsNullOrEmpty(m_Error) && File.Exists(m_TempFilePath)) {
                     File.Move(m_TempFilePath, m_FilePath);
                 }
             } catch (Exception ex) {
+                m_Error = HelperExtend.SafeFormat("LRFileUnityWebRequestClient Flush move error {0} {1} {2}", m_FilePath, m_TempFilePath, ex.Message);
                 Debugger.LogWarningF("LRFileUnityWebRequestClient Flush move error {0} {1}\n{2}", m_FilePath, m_TempFilePath, ex.Message);
             }
             // The base call clears the request and marks it flushed, so later calls return early.

@@ -28,11 +28,18 @@ namespace Com
             ZipStrings.CodePage = Encoding.UTF8.CodePage;
 
             ZipInputStream zipInput;
-            zipInput = new ZipInputStream(File.Open(zipFilePath, FileMode.Open));
+            zipInput = new ZipInputStream(File.OpenRead(zipFilePath));
 
             // Only the first entry is extracted, and it must be a file. Any further entries are
-            // ignored.
-            ZipEntry entry = zipInput.GetNextEntry();
+            // ignored. An archive whose first entry cannot be read is closed and refused.
+            ZipEntry entry;
+            try {
+                entry = zipInput.GetNextEntry();
+            } catch (Exception ex) {
+                zipInput.Close();
+                error = "unzip single file entry error " + ex.Message;
+                return false;
+            }
             HashAlgorithm hash = null;
             if(checkMD5)
             {
@@ -107,9 +114,15 @@ namespace Com
             ZipStrings.CodePage = Encoding.UTF8.CodePage;
 
             ZipInputStream zipInput;
-            zipInput = new ZipInputStream(File.Open(zipFilePath, FileMode.Open));
+            zipInput = new ZipInputStream(File.OpenRead(zipFilePath));
 
-            ZipEntry entry = zipInput.GetNextEntry();
+            ZipEntry entry;
+            try {
+                entry = zipInput.GetNextEntry();
+            } catch (Exception) {
+                zipInput.Close();
+                return false;
+            }
             bool ret = true;
             while (entry != null)
             {
@@ -134,6 +147,8 @@ namespace Com
                         entry = zipInput.GetNextEntry();
                         continue;
                     }
+                    // Archives often list no entries for folders, so a file's folder is made here.
+                    Directory.CreateDirectory(Path.GetDirectoryName(filePath));
                     fs = new FileStream(filePath, FileMode.OpenOrCreate);
                     fs.SetLength(0);
                     int readLen = zipInput.Read(s_Buffer, 0, s_Buffer.Length);
@@ -142,6 +157,9 @@ namespace Com
                         fs.Write(s_Buffer, 0, readLen);
                         readLen = zipInput.Read(s_Buffer, 0, s_Buffer.Length);
                     }
+                    // Read inside the try, so a corrupt next entry ends the loop and the archive is
+                    // still closed.
+                    entry = zipInput.GetNextEntry();
                 }
                 catch(Exception)
                 {
@@ -158,8 +176,6 @@ namespace Com
                         fs.Dispose();
                     }
                 }
-                
-                entry = zipInput.GetNextEntry();
             }
 
             zipInput.Close();
@@ -199,6 +215,12 @@ namespace Com
                 ZipEntry entry = zipInput.GetNextEntry();
 
                 long size = entry.Size;
+                // An entry whose sizes follow its data gives -1 here, so it is read to its end.
+                if (size < 0)
+                {
+                    str = new StreamReader(zipInput, Encoding.UTF8).ReadToEnd();
+                    return true;
+                }
                 // The buffer size comes from the entry header, and reading repeats until that many
                 // bytes have arrived.
                 byte[] buff = new byte[size];

@@ -614,14 +614,15 @@ namespace Com
                 {
                     string abPath, assetName;
                     GetABNameAndAssetName(dependNameList[i], out abPath, out assetName);
-                    // A dependency without an asset part gets no resource, so null is added to the
+                    // A dependency without an asset part gets no resource and is left out of the
                     // list.
                     if (!string.IsNullOrEmpty(assetName))
                     {
                         depRes = CreateNewABAssetRes(dependNameList[i], abPath, assetName, tag);
                     }
                 }
-                listRes.Add(depRes);
+                if (depRes != null)
+                    listRes.Add(depRes);
             }
             return listRes;
         }

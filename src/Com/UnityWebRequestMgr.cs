@@ -354,6 +354,10 @@ namespace Com
                         }
                     }
                 }
+                // A callback that unregistered the last one through RemoveDownload has already
+                // released the entry.
+                if (curDown.Request == null)
+                    continue;
                 // Also ends downloads whose callbacks all unregistered during this frame, even if
                 // the request is still running.
                 if (isDone|| curDown.CallBacks.Count == 0)

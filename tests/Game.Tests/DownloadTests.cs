@@ -79,7 +79,7 @@ public class DownloadTests
     [Fact]
     public void Downloaded_files_are_recorded_and_a_cut_off_write_is_undone_at_the_next_load()
     {
-        StartWithLists("", "", "");
+        StartWithLists("", "", null);
         var e = new LRFileInfo("dl_e.txt", 1, 1, "e", "dl_e.txt", 0);
         Lists.BeforeAddExternalFile(e);
         File.WriteAllText(ResPath + "dl_e.txt", "e");
@@ -94,6 +94,9 @@ public class DownloadTests
         Lists.SaveExtendFileList();
         Assert.Equal("dl_e.txt\t1\t1\te\tdl_e.txt\t0\n", File.ReadAllText(ResPath + "external_file_list.txt"));
 
+        // A reset world loads its lists again and still records the write in progress.
+        GameLauncher.gameWorld.Reset();
+        Lists.Load();
         var f = new LRFileInfo("dl_f.txt", 1, 1, "f", "dl_f.txt", 0);
         Lists.BeforeAddExternalFile(f);
         File.WriteAllText(ResPath + "dl_f.txt", "half");
@@ -142,6 +145,9 @@ public class DownloadTests
             Assert.Null(bad.data);
             Assert.Equal(string.Empty, bad.text);
             Assert.False(File.Exists(path));
+            File.WriteAllBytes(path, B);
+            bad.Flush();
+            Assert.Equal(B, File.ReadAllBytes(path));
             Assert.Equal(C, Fetch(server.url + "bad.txt", path, C).data);
         }
     }
@@ -292,6 +298,17 @@ public class DownloadTests
             TestHost.Frames(3);
             Assert.Equal(new[] { "1:file a", "2:file a" }, got.OrderBy(s => s));
             Assert.Equal(1, server.hits["m1.txt"]);
+
+            // The last callback may unregister itself through RemoveDownload while it is polled.
+            UnityWebRequestMgr.DownloadEventCallBack self = null;
+            self = (req, op, done) => { if (req.isDone) { got.Add("self"); mgr.RemoveDownload(server.url + "m2.txt", self); } };
+            var errors = TestHost.Errors(() =>
+            {
+                mgr.Download(server.url + "m2.txt", self, UnityWebRequestMgr.DownloadRequestPriority.Res);
+                Assert.True(TestHost.Wait(() => got.Contains("self")));
+                TestHost.Frames(2);
+            });
+            Assert.Empty(errors);
         }
     }
 
@@ -315,7 +332,6 @@ public class DownloadTests
             }
             File.WriteAllBytes(dir + "many.zip", ms.ToArray());
         }
-        Directory.CreateDirectory(dir + "out/sub");
         Assert.True(LRZip.UnZipMultFile(dir + "many.zip", dir + "out/"));
         Assert.Equal("b", File.ReadAllText(dir + "out/sub/b.txt"));
         File.WriteAllBytes(dir + "evil.zip", Zip("../evil.txt", A));
@@ -324,6 +340,30 @@ public class DownloadTests
 
         Assert.True(LRZip.UnZipDataToString(Zip("s.txt", Encoding.UTF8.GetBytes("zipped text")), out var str, out error));
         Assert.Equal("zipped text", str);
+        // Written to a stream that cannot seek, the entry's sizes follow its data.
+        using (var ms = new MemoryStream())
+        {
+            using (var zip = new ZipArchive(new WriteOnly(ms), ZipArchiveMode.Create))
+            using (var w = new StreamWriter(zip.CreateEntry("d.txt").Open())) w.Write("described");
+            Assert.True(LRZip.UnZipDataToString(ms.ToArray(), out str, out error), error);
+        }
+        Assert.Equal("described", str);
+    }
+
+    sealed class WriteOnly : Stream
+    {
+        readonly Stream m_Inner;
+        public WriteOnly(Stream inner) { m_Inner = inner; }
+        public override bool CanRead => false;
+        public override bool CanSeek => false;
+        public override bool CanWrite => true;
+        public override long Length => throw new NotSupportedException();
+        public override long Position { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+        public override void Flush() => m_Inner.Flush();
+        public override int Read(byte[] buffer, int offset, int count) => throw new NotSupportedException();
+        public override long Seek(long offset, SeekOrigin origin) => throw new NotSupportedException();
+        public override void SetLength(long value) => throw new NotSupportedException();
+        public override void Write(byte[] buffer, int offset, int count) => m_Inner.Write(buffer, offset, count);
     }
 
     [Fact]

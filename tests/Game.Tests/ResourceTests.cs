@@ -110,6 +110,8 @@ public class ResourceTests
         Assert.Equal("superhero", Res("dep/main.assetbundle hero").name);
         Assert.IsType<Material>(Res("dep/common.assetbundle *"));
 
+        // A dependency with no asset part and no resource of its own is left out.
+        TLogicModule<AssetDBMgr>.S.AddDepend("dep/main.assetbundle assets/dep/superhero.prefab", "dep/unlisted.assetbundle");
         var sync = new ResLoader { tryLoadSync = true };
         sync.AddRes("dep/main.assetbundle assets/dep/superhero.prefab");
         sync.StartLoad();
