@@ -195,11 +195,11 @@ public class AssetDependDB : ScriptableObject
     /// </summary>
     public void Dump(string filePath)
     {
+        string dirPath = System.IO.Path.GetDirectoryName(filePath);
         // A bare file name has no folder part, and the current folder needs no creating.
-        if (!string.IsNullOrEmpty(System.IO.Path.GetDirectoryName(filePath))
-            && !System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(filePath)))
+        if (!string.IsNullOrEmpty(dirPath) && !System.IO.Directory.Exists(dirPath))
         {
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filePath));
+            System.IO.Directory.CreateDirectory(dirPath);
         }
 
         System.IO.StreamWriter test = new System.IO.StreamWriter(filePath);
