@@ -202,30 +202,30 @@ public class AssetDependDB : ScriptableObject
             System.IO.Directory.CreateDirectory(dirPath);
         }
 
-        System.IO.StreamWriter test = new System.IO.StreamWriter(filePath);
+        System.IO.StreamWriter writer = new System.IO.StreamWriter(filePath);
 
         string fullName = string.Empty;
         foreach (var item in m_DependInfoList)
         {
             GetFullName(item.fullNameIndex, out fullName);
-            test.WriteLine(fullName);
+            writer.WriteLine(fullName);
             foreach (var depIndex in item.dependIndexes)
             {
                 GetFullName(depIndex, out fullName);
-                test.Write("\t");
-                test.WriteLine(fullName);
+                writer.Write("\t");
+                writer.WriteLine(fullName);
             }
         }
-        test.WriteLine("\n\n\n");
+        writer.WriteLine("\n\n\n");
         foreach (var item in m_PrefabInfoList)
         {
-            test.Write(item.prefabAssetPath);
+            writer.Write(item.prefabAssetPath);
             GetFullName(item.fullNameIndex, out fullName);
-            test.Write("\t");
-            test.WriteLine(fullName);
+            writer.Write("\t");
+            writer.WriteLine(fullName);
         }
 
-        test.Close();
+        writer.Close();
     }
     #endregion
 

@@ -28,25 +28,25 @@ namespace FireEngine {
             if (m_CheckCommandIndex >= m_CommandCB.Length) {
                 m_CheckCommandIndex = 0;
             }
-            var CB = m_CommandCB[m_CheckCommandIndex++];
-            if (CB != null)
-                CB.CheckRemove();
+            var callBackSet = m_CommandCB[m_CheckCommandIndex++];
+            if (callBackSet != null)
+                callBackSet.CheckRemove();
         }
 
-        public void RunCommandHook(int msgID, IVarList args) {
-            if (msgID < 0 || msgID >= m_CommandCB.Length)
+        public void RunCommandHook(int commandID, IVarList args) {
+            if (commandID < 0 || commandID >= m_CommandCB.Length)
                 return;
 
-            CLogicCallBackSet CB = m_CommandCB[msgID];
-            if (CB == null)
+            CLogicCallBackSet callBackSet = m_CommandCB[commandID];
+            if (callBackSet == null)
                 return;
 
             int perfIndex = -1;
             // Count is read once, so handlers added during the dispatch don't run this time.
-            int count = CB.count;
-            CB.BeginDispatch();
+            int count = callBackSet.count;
+            callBackSet.BeginDispatch();
             for (int i = 0; i < count; i++) {
-                LogicEventCallBack func = CB.GetFunc<LogicEventCallBack>(i, out perfIndex);
+                LogicEventCallBack func = callBackSet.GetFunc<LogicEventCallBack>(i, out perfIndex);
                 if (func != null) {
                     //launch stopwatch
                     long timeStartTick = Performance.statisticalDeeply ? System.DateTime.Now.Ticks : 0;
@@ -64,7 +64,7 @@ namespace FireEngine {
                     Performance.SetRunned(perfIndex, costTicks);
                 }
             }
-            CB.EndDispatch();
+            callBackSet.EndDispatch();
         }
 
         public bool RemoveCommandHook(int commandID, LogicEventCallBack func) {
