@@ -101,7 +101,7 @@ public class LocalGameObject : ILocalGameObject {
         m_Root = root;
         // The clone brings along the LocalMonobehaivor added to the template, which the lookup
         // below depends on.
-        m_Object = (GameObject)GameObject.Instantiate(m_Template);
+        m_Object = GameObject.Instantiate(m_Template);
         m_Object.name = name;
         m_Trans = m_Object.transform;
         // A null root leaves the object at the scene top level.

@@ -62,7 +62,7 @@ public class ResourceMgr : TSingleton<ResourceMgr>
         GameObject res = GetResource(fullName) as GameObject;
         if (res != null)
         {
-            return GameObject.Instantiate(res) as GameObject;
+            return GameObject.Instantiate(res);
         }
         return null;
     }

@@ -36,7 +36,7 @@ public class SpritesHandler
 				continue;
 
 			ret = spritesData[i].Find(spriteName, out sprite, out material);
-			if (ret == true)
+			if (ret)
 			{
 				image.sprite = sprite;
 				return ret;

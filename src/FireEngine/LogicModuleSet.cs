@@ -180,10 +180,10 @@ namespace FireEngine {
         void IDumpAble.Dump(VarList result) {
             ILogicModule[] modules = m_Modules.buffer;
             for (int i = 0, count = m_Modules.count; i < count; i++) {
-                if (modules[i] is IDumpAble) {
+                if (modules[i] is IDumpAble dumpAble) {
                     // Each dumping module is preceded by a tag with its name.
                     result = result < "[Module]" < m_ModuleNames[i];
-                    (modules[i] as IDumpAble).Dump(result);
+                    dumpAble.Dump(result);
                 }
             }
         }

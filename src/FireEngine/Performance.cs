@@ -36,7 +36,7 @@ namespace FireEngine {
                 return perfIndex;
             }
             // Capped at 10000 entries; beyond that callbacks go uncounted with index -1.
-            if (!(m_PerfFuncList.count < 10000)) {
+            if (m_PerfFuncList.count >= 10000) {
                 return -1;
             }
             perfIndex = m_PerfFuncList.count;
@@ -69,7 +69,7 @@ namespace FireEngine {
             for (int i = 0; i < temp.Count; ++i) {
                 var data = temp[i];
                 // Sorted by calls descending, so the first zero ends the list.
-                if (!(data.times > 0)) {
+                if (data.times <= 0) {
                     break;
                 }
                 // Ticks divided by 10000 gives milliseconds, e.g. 25000 ticks is 2 ms.
@@ -82,7 +82,7 @@ namespace FireEngine {
                 temp.Sort(CompareCost);
                 for (int i = 0; i < temp.Count; ++i) {
                     var data = temp[i];
-                    if (!(data.times > 0)) {
+                    if (data.times <= 0) {
                         break;
                     }
                     result = result < string.Format("costTime:{0}ms callCount:{1} ", data.totalCost / 10000, data.times) < string.Format("({0})", data.name);
