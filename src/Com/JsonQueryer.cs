@@ -103,7 +103,7 @@ namespace Com
             return defaultValue;
         }
         //获取Int
-        public int GetInt(int index, int defautValue = 0)
+        public int GetInt(int index, int defaultValue = 0)
         {
             try
             {
@@ -115,7 +115,7 @@ namespace Com
             catch (Exception)
             {
             }
-            return defautValue;
+            return defaultValue;
         }
         //获取 数据的数量
         public int Count
@@ -221,7 +221,7 @@ namespace Com
             try
             {
                 LitJson.JsonData data = m_Data[name];
-                if (data != null && data != null)
+                if (data != null)
                 {
                     return data;
                 }
@@ -238,7 +238,7 @@ namespace Com
             try
             {
                 LitJson.JsonData data = m_Data[index];
-                if (data != null && data != null)
+                if (data != null)
                 {
                     return data;
                 }

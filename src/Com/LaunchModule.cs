@@ -74,10 +74,10 @@ namespace Com
                 // InvalidCastException. Types that CreateNode does not handle give null and are
                 // skipped.
                 var type = (LaunchNodeType) types[i];
-                var node2 = CreateNode(type);
-                if (node2 != null)
+                var childNode = CreateNode(type);
+                if (childNode != null)
                 {
-                    node.Append(node2);
+                    node.Append(childNode);
                 }
             }
 
@@ -87,21 +87,21 @@ namespace Com
         /// <summary>
         /// 创建顺序节点
         /// </summary>
-        private SequenceNode CreateSequenceNode(string nameNode, params object[] types)
+        private SequenceNode CreateSequenceNode(string nodeName, params object[] types)
         {
             if (types == null)
             {
                 return null;
             }
 
-            var node = new SequenceNode(m_Kernel, nameNode);
+            var node = new SequenceNode(m_Kernel, nodeName);
             for (int i = 0; i < types.Length; i++)
             {
                 var type = (LaunchNodeType) types[i];
-                var node2 = CreateNode(type);
-                if (node2 != null)
+                var childNode = CreateNode(type);
+                if (childNode != null)
                 {
-                    node.Append(node2);
+                    node.Append(childNode);
                 }
             }
 

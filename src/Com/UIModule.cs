@@ -953,12 +953,12 @@ namespace Com
                 {
                     if (i >= m_RunningActives.Count)
                         continue;
-                    UIPanelActive a = m_RunningActives[i];
-                    PanelHideMask mask = GetPanelHideMask(a);
-                    if (a.masterPanel > 0 && !m_RunningActivesMap.ContainsKey(a.masterPanel))
+                    UIPanelActive panelActive = m_RunningActives[i];
+                    PanelHideMask mask = GetPanelHideMask(panelActive);
+                    if (panelActive.masterPanel > 0 && !m_RunningActivesMap.ContainsKey(panelActive.masterPanel))
                     {
                         //界面的header找不到
-                        InnerClosePanel(a);
+                        InnerClosePanel(panelActive);
                         check = true;
                         if (mask == PanelHideMask.Hide)
                         {
@@ -1070,13 +1070,13 @@ namespace Com
             {
                 if(i >= m_RunningActives.Count)
                     continue;
-                UIPanelActive a = m_RunningActives[i];
-                if (a.allCanvas.Length != 0 && a.panel == null)
+                UIPanelActive panelActive = m_RunningActives[i];
+                if (panelActive.allCanvas.Length != 0 && panelActive.panel == null)
                 {
-                    m_RunningActivesMap.Remove(a.instanceID);
+                    m_RunningActivesMap.Remove(panelActive.instanceID);
                     m_RunningActives.RemoveAt(i);
-                    a.Close(true);
-                    Debugger.LogError("[UIModule:CheckInvalid]panel destroyed unmanaged, try to repair it " + a.id);
+                    panelActive.Close(true);
+                    Debugger.LogError("[UIModule:CheckInvalid]panel destroyed unmanaged, try to repair it " + panelActive.id);
                 }
             }
 
@@ -1084,12 +1084,12 @@ namespace Com
             {
                 if(i >= m_CachedActives.Count)
                     continue;
-                UIPanelActive a = m_CachedActives[i];
-                if (a.allCanvas.Length != 0 && a.panel == null)
+                UIPanelActive panelActive = m_CachedActives[i];
+                if (panelActive.allCanvas.Length != 0 && panelActive.panel == null)
                 {
                     m_CachedActives.RemoveAt(i);
-                    a.Close(true);
-                    Debugger.LogError("[UIModule:CheckInvalid]panel destroyed unmanaged, try to repair it " + a.id);
+                    panelActive.Close(true);
+                    Debugger.LogError("[UIModule:CheckInvalid]panel destroyed unmanaged, try to repair it " + panelActive.id);
                 }
             }
         }

@@ -325,17 +325,17 @@ namespace Com
         /// Matches the first entry with this id only; a cached copy listed earlier hides a live one
         /// listed later.
         /// </summary>
-        public bool IsPageAttached(UIID pageUUID)
+        public bool IsPageAttached(UIID pageUIID)
         {
-            PageInfo pageInfo = FindPage(pageUUID);
+            PageInfo pageInfo = FindPage(pageUIID);
             if (pageInfo != null && !pageInfo.isCached)
                 return true;
             return false;
         }
 
-        public bool IsPageOpened(UIID pageUUID)
+        public bool IsPageOpened(UIID pageUIID)
         {
-            PageInfo pageInfo = FindPage(pageUUID);
+            PageInfo pageInfo = FindPage(pageUIID);
             if (pageInfo != null && pageInfo.isOpened)
                 return true;
             return false;
@@ -813,10 +813,10 @@ namespace Com
             int layer = m_IsVisible?
                 5 : 10;
             Helper.SetLayerRecursively(m_Panel.transform, layer);
-            NotfiVisibleChangedEvent();
+            NotifyVisibleChangedEvent();
         }
 
-        void NotfiVisibleChangedEvent() 
+        void NotifyVisibleChangedEvent() 
         {
             for (int i = 0; i < m_PageList.Count; i++) 
             {
@@ -1093,12 +1093,12 @@ namespace Com
             return false;
         }
 
-        public AbstractPage FindPage(UIID uiid, out bool isOpped)
+        public AbstractPage FindPage(UIID uiid, out bool isOpened)
         {
-            isOpped = false;
+            isOpened = false;
             if (m_PanelActive != null) 
             {
-                return m_PanelActive.FindPage(uiid, out isOpped);
+                return m_PanelActive.FindPage(uiid, out isOpened);
             }
             return null;
         }

@@ -57,10 +57,10 @@ public class UIRoot : MonoBehaviour {
 	{
 		get
 		{
-			float _aspect = Screen.width / (float)Screen.height;
+			float aspect = Screen.width / (float)Screen.height;
 			// The 0.0001 margin keeps screens at almost exactly the design aspect from switching
 			// between modes.
-			return _aspect < (DEFAULT_UI_ASPECT - 0.0001f);
+			return aspect < (DEFAULT_UI_ASPECT - 0.0001f);
 		}
 	}
 
@@ -68,8 +68,8 @@ public class UIRoot : MonoBehaviour {
 	{
 		get
 		{
-			float _aspect = Screen.width / (float)Screen.height;
-			return _aspect > (DEFAULT_UI_ASPECT + 0.0001f);
+			float aspect = Screen.width / (float)Screen.height;
+			return aspect > (DEFAULT_UI_ASPECT + 0.0001f);
 		}
 	}
 
