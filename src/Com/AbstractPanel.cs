@@ -122,7 +122,7 @@ namespace Com
             // does.
             if (m_PanelActive != null && m_PanelActive.panel == this)
             {
-                KernelExtend.CommandDynamic(m_Kernel, CommandID.OnPanelObjectChanged, FireEngine.VarList.AllocAutoVarList() < panelID);
+                m_Kernel.CommandDynamic(CommandID.OnPanelObjectChanged, FireEngine.VarList.AllocAutoVarList() < panelID);
             }
         }
         

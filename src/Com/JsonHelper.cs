@@ -21,8 +21,7 @@ namespace Com
             }
             try
             {
-                JsonData data = JsonMapper.ToObject(text);
-                return data;
+                return JsonMapper.ToObject(text);
             }
             catch (Exception)
             {
@@ -39,8 +38,7 @@ namespace Com
             // Unlike SafeGetJsonData there is no empty check; any parse failure still gives null.
             try
             {
-                var data = JsonMapper.ToObject(json);
-                return data;
+                return JsonMapper.ToObject(json);
             }
             catch (Exception)
             {
@@ -207,7 +205,7 @@ namespace Com
             try
             {
                 JsonData value = data[name];
-                if (value != null && value != null)
+                if (value != null)
                 {
                     return value;
                 }
@@ -234,7 +232,7 @@ namespace Com
             try
             {
                 JsonData value = data[index];
-                if (value != null && value != null)
+                if (value != null)
                 {
                     return value;
                 }

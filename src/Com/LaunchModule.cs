@@ -52,9 +52,8 @@ namespace Com
             LaunchNodeType falseType)
 
         {
-            var node = new ConditionNode(m_Kernel, nodeName, condition, CreateNode(trueType),
+            return new ConditionNode(m_Kernel, nodeName, condition, CreateNode(trueType),
                 CreateNode(falseType));
-            return node;
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Com
     public class RandomHelpler
     {
 
-        public static int seed = (int)31;
+        public static int seed = 31;
         private static int m_CacheSeed = 0;
         public static readonly float precisionFactor = 1.5259022e-05f;
 

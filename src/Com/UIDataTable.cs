@@ -106,8 +106,7 @@ namespace Com
 
         public static void AddInnerPageData(string pName)
         {
-            int idInt = (int)m_AutoInnerPageID + 1;
-            m_AutoInnerPageID = (UIID)idInt;
+            m_AutoInnerPageID++;
             Add(new InnerPageData(m_AutoInnerPageID, null, pName));
         }
 
@@ -125,7 +124,7 @@ namespace Com
             }
 
             m_UIDataMap.Remove(uiID);
-            string name = (int)data.uiID < (int)UIID.InnerPageBegin ? data.uiID.ToString() : GetShortName(data.name);
+            string name = data.uiID < UIID.InnerPageBegin ? data.uiID.ToString() : GetShortName(data.name);
             m_UINameDataMap.Remove(name);
             return true;
         }
@@ -144,7 +143,7 @@ namespace Com
             }
 
             // LoginPanel is keyed "LoginPanel", and an inner page named "A/B" is keyed "B".
-            string name = (int)data.uiID < (int)UIID.InnerPageBegin ? data.uiID.ToString() : GetShortName(data.name);
+            string name = data.uiID < UIID.InnerPageBegin ? data.uiID.ToString() : GetShortName(data.name);
             // A name clash registers in neither map, which keeps the two maps in step.
             if (m_UINameDataMap.ContainsKey(name))
             {

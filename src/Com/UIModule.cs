@@ -113,8 +113,8 @@ namespace Com
             for (int i = 0; i < m_RunningActives.Count; ++i)
             {
                 UIPanelActive curr = m_RunningActives[i];
-                if (curr.panel != null && curr.panel is T)
-                    return curr.panel as T;
+                if (curr.panel != null && curr.panel is T panel)
+                    return panel;
             }
 
             return null;
@@ -135,8 +135,8 @@ namespace Com
         {
             for (int i = m_RunningActives.Count - 1; i >= 0; i--)
             {
-                if (m_RunningActives[i].panel != null && m_RunningActives[i].panel is StandardPanel)
-                    return m_RunningActives[i].panel as StandardPanel;
+                if (m_RunningActives[i].panel != null && m_RunningActives[i].panel is StandardPanel panel)
+                    return panel;
             }
             return null;
         }
@@ -905,7 +905,7 @@ namespace Com
             RefreshPanelVisibleAndMask();
 
             //向UI发送界面层级发生变化的事件
-            KernelExtend.CommandDynamic(m_Kernel, CommandID.OnPanelUpdate, null);
+            m_Kernel.CommandDynamic(CommandID.OnPanelUpdate, null);
         }
 
         /// <summary>

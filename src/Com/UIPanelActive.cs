@@ -81,8 +81,8 @@ namespace Com
                 // saved, so a second hide never overwrites it with a hidden-state position.
                 if (m_IsVisible && m_Panel != null)
                 {
-                    if (m_Panel.transform is RectTransform) {
-                        m_OriginalPos = (m_Panel.transform as RectTransform).anchoredPosition;
+                    if (m_Panel.transform is RectTransform rectTransform) {
+                        m_OriginalPos = rectTransform.anchoredPosition;
                     } else {
                         m_OriginalPos = m_Panel.transform.localPosition;
                     }
@@ -382,9 +382,9 @@ namespace Com
             {
                 if ((includeCached || !m_PageList[i].isCached) 
                     && m_PageList[i].page != null 
-                    && m_PageList[i].page is T)
+                    && m_PageList[i].page is T page)
                 {
-                    return m_PageList[i].page as T;
+                    return page;
                 }
             }
 
@@ -479,13 +479,13 @@ namespace Com
                 return;
             }
 
-            if (ret is List<string>)
+            if (ret is List<string> resList)
             {
-                pageInfo.loader.AddResList(ret as List<string>);
+                pageInfo.loader.AddResList(resList);
             }
-            else if (ret is string)
+            else if (ret is string res)
             {
-                pageInfo.loader.AddRes(ret as string);
+                pageInfo.loader.AddRes(res);
             }
         }
 
@@ -529,8 +529,8 @@ namespace Com
 
             // Records the starting position while the panel is visible; RectTransforms use
             // anchoredPosition, others localPosition.
-            if (m_Panel.transform is RectTransform) {
-                m_OriginalPos = (m_Panel.transform as RectTransform).anchoredPosition;
+            if (m_Panel.transform is RectTransform rectTransform) {
+                m_OriginalPos = rectTransform.anchoredPosition;
             } else {
                 m_OriginalPos = m_Panel.transform.localPosition;
             }
