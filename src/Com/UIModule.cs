@@ -1032,7 +1032,7 @@ namespace Com
         
         /// <summary>
         /// An explicit sortIndex takes precedence over the layer. Otherwise Bottom ranks -1, Auto 0
-        /// and Top 10000000, so explicit indexes at or above 10000000 sort above Top panels.
+        /// and Top UISortIndex.TOP_PANEL, so explicit indexes at or above it sort above Top panels.
         /// </summary>
         private int GetPanelSortIndex(UIPanelActive panel)
         {
@@ -1043,7 +1043,7 @@ namespace Com
                 return -1;
 
             if(panel.sortLayer == PanelSortLayer.Top)
-                return 10000000;
+                return UISortIndex.TOP_PANEL;
              
             return 0;
         }
