@@ -177,10 +177,10 @@ namespace Com
         public int type;
         public string param;
 
-        public DataTypeGroup(int tp, string pa)
+        public DataTypeGroup(int type, string param)
         {
-            type = tp;
-            param = pa;
+            this.type = type;
+            this.param = param;
         }
     }
 
@@ -189,10 +189,10 @@ namespace Com
         public int type;
         public int param;
 
-        public IntConstGroup(int tp, int pa)
+        public IntConstGroup(int type, int param)
         {
-            type = tp;
-            param = pa;
+            this.type = type;
+            this.param = param;
         }
     }
 }

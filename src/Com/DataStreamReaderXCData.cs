@@ -174,7 +174,7 @@ namespace Com
             // In each value's tag byte, the low nibble holds the value type. For strings, the high
             // nibble holds the byte width (0 to 4) of the length prefix that follows.
             int valueType = m_Data[m_Cur] & 0x0F;
-            int tmp = (m_Data[m_Cur] & 0xF0) >> 4;
+            int lengthSize = (m_Data[m_Cur] & 0xF0) >> 4;
             m_Cur++;
             switch (valueType)
             {
@@ -235,19 +235,19 @@ namespace Com
                         int size = 0;
                         // A high nibble of 0 means an empty string with no length prefix, so size
                         // stays 0 and only the tag byte is consumed.
-                        if (tmp == 1)
+                        if (lengthSize == 1)
                         {
                             size = ReadInt1();
                         }
-                        else if (tmp == 2)
+                        else if (lengthSize == 2)
                         {
                             size = ReadInt2();
                         }
-                        else if (tmp == 3)
+                        else if (lengthSize == 3)
                         {
                             size = ReadInt3();
                         }
-                        else if (tmp == 4)
+                        else if (lengthSize == 4)
                         {
                             size = ReadInt4();
                         }
@@ -425,15 +425,15 @@ namespace Com
             {
                 throw new Exception("Type Mismatch Must be Vector3");
             }
-            float val1 = ReadSingleBigEndian(m_Data, m_Cur);
+            float x = ReadSingleBigEndian(m_Data, m_Cur);
             m_Cur += 4;
-            float val2 = ReadSingleBigEndian(m_Data, m_Cur);
+            float y = ReadSingleBigEndian(m_Data, m_Cur);
             m_Cur += 4;
-            float val3 = ReadSingleBigEndian(m_Data, m_Cur);
+            float z = ReadSingleBigEndian(m_Data, m_Cur);
             m_Cur += 4;
             m_CurCol++;
 
-            return new Vector3(val1, val2, val3);
+            return new Vector3(x, y, z);
         }
 
         public Vector3 ReadCurRowVector3(string schemeName)
@@ -458,15 +458,13 @@ namespace Com
             {
                 throw new Exception("Type Mismatch Must be Vector2");
             }
-            float val1 = ReadSingleBigEndian(m_Data, m_Cur);
+            float x = ReadSingleBigEndian(m_Data, m_Cur);
             m_Cur += 4;
-            float val2 = ReadSingleBigEndian(m_Data, m_Cur);
+            float y = ReadSingleBigEndian(m_Data, m_Cur);
             m_Cur += 4;
             m_CurCol++;
 
-            // Stores the position, column and row bounds so that a ReadCurRow* call can skip ahead
-            // to another column and put the reader back exactly where it was.
-            return new Vector2(val1, val2);
+            return new Vector2(x, y);
         }
 
         public Vector2 ReadCurRowVector2(string schemeName)
@@ -515,7 +513,7 @@ namespace Com
                 return string.Empty;
 
             int valueType = m_Data[m_Cur] & 0x0F;
-            int tmp = (m_Data[m_Cur] & 0xF0) >> 4;
+            int lengthSize = (m_Data[m_Cur] & 0xF0) >> 4;
             int size = 0;
             m_Cur++;
             if (valueType != STRINGTYPE)
@@ -526,23 +524,23 @@ namespace Com
             string result = string.Empty;
             // The length prefix is 0 to 4 bytes wide, as set by the high nibble. For example, tag
             // 0x16 has a 1-byte length, so "abc" takes 1 + 1 + 3 = 5 bytes.
-            if (tmp == 0)
+            if (lengthSize == 0)
             {
                 size = 0;
             }
-            else if (tmp == 1)
+            else if (lengthSize == 1)
             {
                 size = ReadInt1();
             }
-            else if (tmp == 2)
+            else if (lengthSize == 2)
             {
                 size = ReadInt2();
             }
-            else if (tmp == 3)
+            else if (lengthSize == 3)
             {
                 size = ReadInt3();
             }
-            else if (tmp == 4)
+            else if (lengthSize == 4)
             {
                 size = ReadInt4();
             }
@@ -875,6 +873,8 @@ namespace Com
             return true;
         }
 
+        // Stores the position, column and row bounds so that a ReadCurRow* call can skip ahead
+        // to another column and put the reader back exactly where it was.
         void CacheState()
         {
             m_BakCur = m_Cur;

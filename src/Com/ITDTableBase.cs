@@ -50,34 +50,34 @@ namespace Com
         }
 
         /// <summary>
-        /// filedIndex maps each file column to a field index, as built by GetFieldIndex. Columns
+        /// fieldIndex maps each file column to a field index, as built by GetFieldIndex. Columns
         /// beyond the typed fields go into extend, keyed by the column name.
         /// </summary>
-        public virtual void ReadRow(IDataStreamReader dataR, int[] filedIndex)
+        public virtual void ReadRow(IDataStreamReader dataReader, int[] fieldIndex)
         {
-            string[] schemeNames = dataR.GetSchemeName();
+            string[] schemeNames = dataReader.GetSchemeName();
 
-            int one_field;
+            int fieldCol;
             while(true)
             {
-                one_field = dataR.MoreFieldOnRow();
-                if (one_field == -1)
+                fieldCol = dataReader.MoreFieldOnRow();
+                if (fieldCol == -1)
                 {
                     return;
                 }
                 // A column unknown to the row gets -1 from GetFieldIndex; it goes into extend like
                 // the columns beyond the typed fields.
-                int filedIdx = filedIndex[one_field];
-                if (Helper.IsOutOfRange(filedIdx, m_typeList.Count))
+                int fieldIdx = fieldIndex[fieldCol];
+                if (Helper.IsOutOfRange(fieldIdx, m_typeList.Count))
                 {
                     if (m_TDUniversallySet == TDUniversallySet.empty)
                     {
                         m_TDUniversallySet = new TDUniversallySet();
                     }
-                    m_TDUniversallySet.ReadData(dataR, schemeNames[one_field]);
+                    m_TDUniversallySet.ReadData(dataReader, schemeNames[fieldCol]);
                     continue;
                 }
-                TableTypeEnum fieldType = m_typeList[filedIdx] ;
+                TableTypeEnum fieldType = m_typeList[fieldIdx] ;
                 // No case advances the reader for an unhandled type, so every TableTypeEnum value
                 // used in m_typeList needs a case here.
                 switch (fieldType)
@@ -85,26 +85,26 @@ namespace Com
                     case TableTypeEnum.intType:
                         // Passing false skips the type check, since m_typeList already decided the
                         // setter.
-                        m_valueList.SetInt(filedIdx, dataR.ReadInt(), false);
+                        m_valueList.SetInt(fieldIdx, dataReader.ReadInt(), false);
                         break;
                     case TableTypeEnum.stringType:
-                        m_valueList.SetString(filedIdx, dataR.ReadString(), false);
+                        m_valueList.SetString(fieldIdx, dataReader.ReadString(), false);
                         break;
                     case TableTypeEnum.floatType:
-                        m_valueList.SetFloat(filedIdx, dataR.ReadFloat(), false);
+                        m_valueList.SetFloat(fieldIdx, dataReader.ReadFloat(), false);
                         break;
                     case TableTypeEnum.boolType:
-                        m_valueList.SetBool(filedIdx, dataR.ReadBool(), false);
+                        m_valueList.SetBool(fieldIdx, dataReader.ReadBool(), false);
                         break;
                     case TableTypeEnum.Vector2Type:
-                        m_valueList.SetVector2(filedIdx, dataR.ReadVector2(), false);
+                        m_valueList.SetVector2(fieldIdx, dataReader.ReadVector2(), false);
                         break;
 
                     case TableTypeEnum.Vector3Type:
-                        m_valueList.SetVector3(filedIdx, dataR.ReadVector3(), false);
+                        m_valueList.SetVector3(fieldIdx, dataReader.ReadVector3(), false);
                         break;
                     case TableTypeEnum.int64Type:
-                        m_valueList.SetInt64(filedIdx, dataR.ReadInt64(), false);
+                        m_valueList.SetInt64(fieldIdx, dataReader.ReadInt64(), false);
                         break;
                 }
             }
@@ -134,55 +134,55 @@ namespace Com
         /// Unknown names are logged and ignored rather than thrown. The int overload always skips
         /// the type check.
         /// </summary>
-        public void SetTableVarByName(string __key, int v)
+        public void SetTableVarByName(string fieldName, int value)
         {
             int index;
-            if (FieldHeadIndexDict.TryGetValue(__key, out index))
+            if (FieldHeadIndexDict.TryGetValue(fieldName, out index))
             {
-                m_valueList.SetInt(index, v, false);
+                m_valueList.SetInt(index, value, false);
             }
             else
             {
-                UnityEngine.Debug.LogError( System.String.Format("ITDTableBase can't fint the tablename __key is {0}", __key)  );
+                UnityEngine.Debug.LogError( System.String.Format("ITDTableBase can't fint the tablename __key is {0}", fieldName)  );
             }
         }
 
-        public void SetTableVarByName(string __key, string v, bool checkType = true)
+        public void SetTableVarByName(string fieldName, string value, bool checkType = true)
         {
             int index;
-            if (FieldHeadIndexDict.TryGetValue(__key, out index))
+            if (FieldHeadIndexDict.TryGetValue(fieldName, out index))
             {
-                m_valueList.SetString(index, v, checkType);
+                m_valueList.SetString(index, value, checkType);
             }
             else
             {
-                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", __key));
+                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", fieldName));
             }
         }
 
-        public void SetTableVarByName(string __key, bool v, bool checkType = true)
+        public void SetTableVarByName(string fieldName, bool value, bool checkType = true)
         {
             int index;
-            if (FieldHeadIndexDict.TryGetValue(__key, out index))
+            if (FieldHeadIndexDict.TryGetValue(fieldName, out index))
             {
-                m_valueList.SetBool(index, v, checkType);
+                m_valueList.SetBool(index, value, checkType);
             }
             else
             {
-                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", __key));
+                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", fieldName));
             }
         }
 
-        public void SetTableVarByName(string __key, float v, bool checkType = true)
+        public void SetTableVarByName(string fieldName, float value, bool checkType = true)
         {
             int index;
-            if (FieldHeadIndexDict.TryGetValue(__key, out index))
+            if (FieldHeadIndexDict.TryGetValue(fieldName, out index))
             {
-                m_valueList.SetFloat(index, v, checkType);
+                m_valueList.SetFloat(index, value, checkType);
             }
             else
             {
-                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", __key));
+                UnityEngine.Debug.LogError(System.String.Format("ITDTableBase can't fint the tablename __key is {0}", fieldName));
             }
         }
     }

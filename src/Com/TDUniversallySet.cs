@@ -13,37 +13,37 @@ namespace Com {
         Dictionary<string, TDUniversally.FieldData> m_DataDict = new Dictionary<string, TDUniversally.FieldData>();    //字段名-字段值
 
         /// <summary>
-        /// The first read of a name wins. A repeated name reads nothing from dataR, so the stream
+        /// The first read of a name wins. A repeated name reads nothing from dataReader, so the stream
         /// is not advanced for that field.
         /// </summary>
-        public void ReadData(IDataStreamReader dataR, string fieldName) {
+        public void ReadData(IDataStreamReader dataReader, string fieldName) {
             if (!m_DataDict.ContainsKey(fieldName)) {
-                switch (dataR.NextFiledType()) {
+                switch (dataReader.NextFiledType()) {
                     case FieldType.Bool:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadBool()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadBool()));
                         break;
                     case FieldType.Int:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadInt()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadInt()));
                         break;
                     case FieldType.Int64:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadInt64()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadInt64()));
                         break;
                     case FieldType.Float:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadFloat()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadFloat()));
                         break;
                     case FieldType.String:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadString()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadString()));
                         break;
                     case FieldType.Vector2:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadVector2()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadVector2()));
                         break;
                     case FieldType.Vector3:
-                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataR.ReadVector3()));
+                        m_DataDict.Add(fieldName, new TDUniversally.FieldData(dataReader.ReadVector3()));
                         break;
                     // Kinds without a case are skipped in the stream and never stored, so getters
                     // return the default for them.
                     default:
-                        dataR.SkipField();
+                        dataReader.SkipField();
                         break;
                 }
             }

@@ -28,26 +28,26 @@ namespace Com
 
         private void Parse(byte[] fileData, string filePath)
         {
-            var dataR = TableHelper.CreateDataStreamReader(fileData, filePath);
-            if (dataR == null)
+            var dataReader = TableHelper.CreateDataStreamReader(fileData, filePath);
+            if (dataReader == null)
             {
                 return;
             }
-            string[] names = dataR.GetSchemeName();
-            int rowCount = dataR.GetRowCount();
+            string[] names = dataReader.GetSchemeName();
+            int rowCount = dataReader.GetRowCount();
             var rows = new List<TDUniversallySet>(rowCount);
             for (int i = 0; i < rowCount; ++i)
             {
-                dataR.ParseDataRowHead();
+                dataReader.ParseDataRowHead();
                 var row = new TDUniversallySet();
                 int col;
-                while ((col = dataR.MoreFieldOnRow()) >= 0)
+                while ((col = dataReader.MoreFieldOnRow()) >= 0)
                 {
-                    row.ReadData(dataR, names[col]);
+                    row.ReadData(dataReader, names[col]);
                 }
                 rows.Add(row);
             }
-            dataR.Dispose();
+            dataReader.Dispose();
             m_DataList = rows;
         }
 
