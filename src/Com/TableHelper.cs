@@ -5,9 +5,7 @@ namespace Com {
     public static class TableHelper {
         public static string GetTableFilePath(string fileName) {
             // For example, "hero" becomes "config/hero.txt".
-            string path = "config/" + fileName + ".txt";
-
-            return path;
+            return "config/" + fileName + ".txt";
         }
 
         public static int ToInt(string value) {
@@ -54,9 +52,7 @@ namespace Com {
             float x = m_BaseParamReader.ReadFloat();
             float y = m_BaseParamReader.ReadFloat();
 
-            Vector2 result = new Vector2(x, y);
-
-            return result;
+            return new Vector2(x, y);
         }
 
         public static Vector3 ToVector3(string pos) {
@@ -65,9 +61,7 @@ namespace Com {
             float y = m_BaseParamReader.ReadFloat();
             float z = m_BaseParamReader.ReadFloat();
 
-            Vector3 result = new Vector3(x, y, z);
-
-            return result;
+            return new Vector3(x, y, z);
         }
 
         static ParamReader m_BaseParamReader = new ParamReader();

@@ -207,26 +207,26 @@ namespace Com
         /// </summary>
         public byte[] GetTableByteData(string tableName)
         {
-            byte[] ret_data = null;
+            byte[] tableData = null;
             TableParseInfo info;
             if (m_TableParseHash.TryGetValue(tableName, out info))
             {
                 int len = info.endIndex - info.startIndex + 1;
-                ret_data = new byte[len];
+                tableData = new byte[len];
 
                 try
                 {
                     // 从大数组中拿到小数据
-                    Array.Copy(m_AllCfgDataContent[info.dataIndex], info.startIndex, ret_data, 0, len);
+                    Array.Copy(m_AllCfgDataContent[info.dataIndex], info.startIndex, tableData, 0, len);
                 }
                 catch (Exception)
                 {
-                    ret_data = null;
+                    tableData = null;
                     Debugger.LogErrorF("tester========GetTableByteData wrong! tableName:{0} startIndex:{1} copyLen:{2} dataIndex:{3} dataLen:{4}", tableName, info.startIndex, len, info.dataIndex,
                         HelperExtend.SafeGetData(m_AllCfgDataContent, info.dataIndex)?.Length ?? -1);
                 }
             }
-            return ret_data;
+            return tableData;
         }
 
         /// <summary>
@@ -495,22 +495,22 @@ namespace Com
 
         private void ExcuteOnPreParse(TDTableMetaData[] datas)
         {
-            float start_time = Time.realtimeSinceStartup;
+            float startTime = Time.realtimeSinceStartup;
             for (int i = 0; i < datas.Length; ++i)
             {
                 datas[i].onPreParse();
             }
-            Debugger.LogError("ExcuteOnPreParse cost " + (Time.realtimeSinceStartup - start_time));
+            Debugger.LogError("ExcuteOnPreParse cost " + (Time.realtimeSinceStartup - startTime));
         }
 
         private void ExcuteOnPostParse(TDTableMetaData[] datas)
         {
-            float start_time = Time.realtimeSinceStartup;
+            float startTime = Time.realtimeSinceStartup;
             for (int i = 0; i < datas.Length; ++i)
             {
                 datas[i].onPostParse();
             }
-            Debugger.LogError("ExcuteOnPostParse cost " + (Time.realtimeSinceStartup - start_time));
+            Debugger.LogError("ExcuteOnPostParse cost " + (Time.realtimeSinceStartup - startTime));
         }
         #endregion
 
@@ -520,8 +520,7 @@ namespace Com
         /// </summary>
         private List<string> GetExtendTableList()
         {
-            List<string> list = new List<string>();
-            return list;
+            return new List<string>();
         }
 
         private class TableParseInfo

@@ -10,7 +10,7 @@ namespace Com
     public static class TableStringDB
     {
         private const int SUB_HASH_MASK = 0x03FFFFFF;
-        private const int SUB_INDEX_SHFIT_COUNT = 26;
+        private const int SUB_INDEX_SHIFT_COUNT = 26;
         private const int SUB_INDEX_COUNT = 64;
 
         private static Dictionary<int, List<string>> m_Cache = new Dictionary<int, List<string>>();
@@ -37,7 +37,7 @@ namespace Com
             // The first string for a hash goes only into the temp map and returns the bare hash,
             // which is index 0. A second call for that hash moves it into a list, and a hash that
             // has a list keeps using it after CleanTemp.
-            if (true == m_TempCache.ContainsKey(hash) || m_Cache.ContainsKey(hash))
+            if (m_TempCache.ContainsKey(hash) || m_Cache.ContainsKey(hash))
             {
                 List<string> list = null;
                 if (m_Cache.TryGetValue(hash, out list))
@@ -72,7 +72,7 @@ namespace Com
                     index = list.Count;
                     list.Add(str);
                 }
-                return index << SUB_INDEX_SHFIT_COUNT | hash;
+                return index << SUB_INDEX_SHIFT_COUNT | hash;
             }
             else
             {
@@ -99,7 +99,7 @@ namespace Com
                     return 0;
                 }
 
-                return index << SUB_INDEX_SHFIT_COUNT | hash;
+                return index << SUB_INDEX_SHIFT_COUNT | hash;
             }
             else
             {
@@ -118,7 +118,7 @@ namespace Com
 
             int hash = stringHashCode & SUB_HASH_MASK;
             // Unsigned shift, so indexes 32 to 63, which set bit 31, stay positive.
-            int index = (int)((uint)stringHashCode >> SUB_INDEX_SHFIT_COUNT);
+            int index = (int)((uint)stringHashCode >> SUB_INDEX_SHIFT_COUNT);
 
             string ret = string.Empty;
             List<string> list = null;
