@@ -232,7 +232,7 @@ namespace Com
             {
                 return 0f;
             }
-            float ret = (float)ReadFloat();
+            float ret = ReadFloat();
             RestoreState();
             return ret;
         }
@@ -310,10 +310,10 @@ namespace Com
             m_FieldTypes = new FieldType[m_Col];
             for (int i = 0; i < m_FieldTypes.Length; i++)
             {
-                string schemeName = m_TxtReader.ReadString(FILETYPE_ROW, m_SchemeNames[i]);
+                string typeName = m_TxtReader.ReadString(FILETYPE_ROW, m_SchemeNames[i]);
                 // Matching ignores case. "byte" is read as Int, and any unrecognized name becomes
                 // Unkown.
-                switch (schemeName.ToLower())
+                switch (typeName.ToLower())
                 {
                     case "bool":
                         m_FieldTypes[i] = FieldType.Bool;

@@ -56,7 +56,7 @@ namespace Com
         /// <summary>
         /// m_Row also counts the comment, type and name rows, not just data rows.
         /// </summary>
-        const int           SHEME_ROW_COUNT     = 3;
+        const int           SCHEME_ROW_COUNT     = 3;
         /// <summary>
         /// The 4-byte file tag plus six Int32 header fields: 4 + 6 * 4 = 28.
         /// </summary>
@@ -122,7 +122,7 @@ namespace Com
         public int GetRowCount()
         {
             // Excludes the three schema rows; for example, an m_Row of 10 gives 7 data rows.
-            return m_Row - SHEME_ROW_COUNT;
+            return m_Row - SCHEME_ROW_COUNT;
         }
 
         public string[] GetSchemeName()
@@ -172,17 +172,17 @@ namespace Com
 
             foreach (string fieldName in fieldSourceMap.Keys)
             {
-                bool bFind = false;
+                bool hasField = false;
                 for (int i = 0; i < m_SchemeNames.Length; ++i)
                 {
                     if (m_SchemeNames[i].Equals(fieldName))
                     {
-                        bFind = true;
+                        hasField = true;
                         break;
                     }
                 }
 
-                if (!bFind)
+                if (!hasField)
                 {
                     Debugger.LogError(string.Format("Field :{0}  removed In {1}", fieldName, tableName));
                 }
@@ -224,7 +224,7 @@ namespace Com
 
             byte head  = GetByte(m_Cur);
             int  type  = (head & 0b00001111);
-            int  vtype = (head & 0b11110000) >> 4;
+            int  lengthSize = (head & 0b11110000) >> 4;
             m_Cur ++;
 
             // INT0TYPE and any type not listed skip only the head byte.
@@ -268,14 +268,14 @@ namespace Com
                 case STRINGTYPE:
                     {
                         int txtLen = 0;
-                        // A vtype of 0 means an empty string with no length prefix.
-                        if (vtype == 1)
+                        // A lengthSize of 0 means an empty string with no length prefix.
+                        if (lengthSize == 1)
                             txtLen = ReadInt1();
-                        else if (vtype == 2)
+                        else if (lengthSize == 2)
                             txtLen = ReadInt2();
-                        else if (vtype == 3)
+                        else if (lengthSize == 3)
                             txtLen = ReadInt3();
-                        else if (vtype == 4)
+                        else if (lengthSize == 4)
                             txtLen = ReadInt4();
 
                         m_Cur += txtLen;
@@ -535,7 +535,7 @@ namespace Com
 
             byte  head  = GetByte(m_Cur);
             int  type  = (head & 0b00001111);
-            int  vtype = (head & 0b11110000) >> 4;
+            int  lengthSize = (head & 0b11110000) >> 4;
             int  txtLen= 0;
             m_Cur ++ ;
 
@@ -543,15 +543,15 @@ namespace Com
                 throw new Exception("Type Mismatch Must be String");
 
             string value = string.Empty;
-            if (vtype == 0)
+            if (lengthSize == 0)
                 txtLen = 0;
-            else if (vtype == 1)
+            else if (lengthSize == 1)
                 txtLen = ReadInt1();
-            else if (vtype == 2)
+            else if (lengthSize == 2)
                 txtLen = ReadInt2();
-            else if (vtype == 3)
+            else if (lengthSize == 3)
                 txtLen = ReadInt3();
-            else if (vtype == 4)
+            else if (lengthSize == 4)
                 txtLen = ReadInt4();
 
             // GetString returns empty if the text would run past the end of the file, but the
