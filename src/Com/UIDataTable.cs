@@ -235,15 +235,15 @@ namespace Com
 
                 // A List<string> is returned as is, a string is wrapped in a list, and anything
                 // else or any exception gives null.
-                if (ret is List<string>)
+                if (ret is List<string> resList)
                 {
-                    return ret as List<string>;
+                    return resList;
                 }
 
-                if (ret is string)
+                if (ret is string res)
                 {
                     List<string> retList = new List<string>();
-                    retList.Add(ret as string);
+                    retList.Add(res);
                     return retList;
                 }
             }
