@@ -445,7 +445,7 @@ namespace Com
                 return;
             }
             int internalVersion = GetInternalVersion(fileName);
-            int extenVersion = GetExternalVersion(fileName);
+            int externalVersion = GetExternalVersion(fileName);
             int serverVersion = GetServerVersion(fileName);
 
             // The file name is recorded as "being written" before the list entry and the file
@@ -458,7 +458,7 @@ namespace Com
             }
             AppendDeletedExtrnalFileInfo(fileName);
             Helper.SafeDelete(FilePath.persistentDataPath4Res + fileName);
-            m_UpdateLogModule.PushLog(string.Format("Clean Res {0} in:{1} ex:{2} s:{3}",  fileName, internalVersion, extenVersion, serverVersion));
+            m_UpdateLogModule.PushLog(string.Format("Clean Res {0} in:{1} ex:{2} s:{3}",  fileName, internalVersion, externalVersion, serverVersion));
 
             // Cleared only after both the list record and the file deletion are done.
             m_FileWriteState.EndWrite(fileName);
@@ -478,10 +478,10 @@ namespace Com
                 return;
             }
             int internalVersion = GetInternalVersion(fileInfo.name);
-            int extenVersion = GetExternalVersion(fileInfo.name);
+            int externalVersion = GetExternalVersion(fileInfo.name);
             m_ExternalFileList[fileInfo.name] = fileInfo;
             AppendExtrnalFileInfo(fileInfo);
-            m_UpdateLogModule.PushLog(Com.HelperExtend.SafeFormat("Add Res {0} in:{1} ex:{2} s:{3} size:{4}",  fileInfo.name, internalVersion, extenVersion, fileInfo.version,fileInfo.size));
+            m_UpdateLogModule.PushLog(Com.HelperExtend.SafeFormat("Add Res {0} in:{1} ex:{2} s:{3} size:{4}",  fileInfo.name, internalVersion, externalVersion, fileInfo.version,fileInfo.size));
             // The write marker is cleared only after the record has been appended and flushed, so
             // a crash before this line causes the file to be cleaned up on the next start.
             m_FileWriteState.EndWrite(fileInfo.name);
@@ -947,8 +947,7 @@ namespace Com
             {
                 return string.Empty;
             }
-            string s = str.Substring(start, end - start);
-            return s;
+            return str.Substring(start, end - start);
         }
         static int ReadInt(string str, ref int index)
         {
@@ -957,11 +956,11 @@ namespace Com
             {
                 return 0;
             }
-            int a = 0;
+            int value = 0;
             // A value that is not a number parses as 0. For a version field this turns the line
             // into a deletion record.
-            int.TryParse(s, out a);
-            return a;
+            int.TryParse(s, out value);
+            return value;
         }
         static void Read2LineEnd(string str, ref int index)
         {
@@ -986,7 +985,7 @@ namespace Com
     {
         string m_FilePath;
         FileStream m_FileStream;
-        StreamWriter m_SteamWriter;
+        StreamWriter m_StreamWriter;
         List<string> m_CacheLogList = new List<string>();
         int m_MaxFlushCount = 20;
         public int maxFlushCount {
@@ -1025,7 +1024,7 @@ namespace Com
                 {
                     m_FileStream.SetLength(0);
                 }
-                m_SteamWriter = new StreamWriter(m_FileStream);
+                m_StreamWriter = new StreamWriter(m_FileStream);
             }
             catch(System.Exception )
             {
@@ -1035,10 +1034,10 @@ namespace Com
 
         public void Close()
         {
-            if (m_SteamWriter != null)
+            if (m_StreamWriter != null)
             {
-                m_SteamWriter.Close();
-                m_SteamWriter = null;
+                m_StreamWriter.Close();
+                m_StreamWriter = null;
             }
             if (m_FileStream != null)
             {
@@ -1049,7 +1048,7 @@ namespace Com
 
         public void PushLog(string  log)
         {
-            if (m_SteamWriter != null)
+            if (m_StreamWriter != null)
             {
                 // Logs are cached only while the writer is open, so logs pushed after a failed
                 // open are dropped.
@@ -1068,14 +1067,14 @@ namespace Com
         {
             try
             {
-                if (m_SteamWriter != null)
+                if (m_StreamWriter != null)
                 {
                     for (int i = 0; i < m_CacheLogList.Count; i++)
                     {
-                        m_SteamWriter.WriteLine(m_CacheLogList[i]);
+                        m_StreamWriter.WriteLine(m_CacheLogList[i]);
                     }
                     m_CacheLogList.Clear();
-                    m_SteamWriter.Flush();
+                    m_StreamWriter.Flush();
                 }
             }
             catch(System.Exception )
@@ -1099,7 +1098,7 @@ namespace Com
 
                 m_FileStream = File.Open(m_FilePath, FileMode.OpenOrCreate);
                 m_FileStream.SetLength(0);
-                m_SteamWriter = new StreamWriter(m_FileStream);
+                m_StreamWriter = new StreamWriter(m_FileStream);
             }
             catch(System.Exception )
             {
@@ -1190,8 +1189,7 @@ namespace Com
             // string.
             byte[] dataBytes = new byte[m_FileStream.Length];
             m_FileStream.Read(dataBytes, 0, dataBytes.Length);
-            string str = System.Text.Encoding.UTF8.GetString(dataBytes);
-            return str;
+            return System.Text.Encoding.UTF8.GetString(dataBytes);
            
         }
 
