@@ -73,9 +73,9 @@ namespace Com
             {
                 for (int i = depends.Count - 1; i >= 0; i--)
                 {
-                    if (depends[i] is AssetBundleRes)
+                    if (depends[i] is AssetBundleRes abRes)
                     {
-                        m_ABRes = depends[i] as AssetBundleRes;
+                        m_ABRes = abRes;
                         break;
                     }
                 }

@@ -112,9 +112,9 @@ namespace Com
             var res = new List<IGlobalResModule>();
             for (int i = 0; i < allModule.Length; i++)
             {
-                if (allModule[i] is IGlobalResModule)
+                if (allModule[i] is IGlobalResModule globalResModule)
                 {
-                    res.Add(allModule[i] as IGlobalResModule);
+                    res.Add(globalResModule);
                 }
             }
 

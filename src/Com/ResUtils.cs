@@ -137,21 +137,21 @@ namespace Com
         /// </summary>
         public static void ReleaseBaseRes(BaseRes res)
         {
-            if (res is AssetBundleRes)
+            if (res is AssetBundleRes assetBundleRes)
             {
-                ReleaseAssetBundleRes(res as AssetBundleRes);
+                ReleaseAssetBundleRes(assetBundleRes);
             }
-            else if (res is ABAssetRes)
+            else if (res is ABAssetRes abAssetRes)
             {
-                ReleaseABAssetRes(res as ABAssetRes);
+                ReleaseABAssetRes(abAssetRes);
             }
-            else if (res is ResourceRes)
+            else if (res is ResourceRes resourceRes)
             {
-                ReleaseResourceRes(res as ResourceRes);
+                ReleaseResourceRes(resourceRes);
             }
-            else if (res is NetImageRes)
+            else if (res is NetImageRes netImageRes)
             {
-                ReleaseNetImageRes(res as NetImageRes);
+                ReleaseNetImageRes(netImageRes);
             }
         }
     }

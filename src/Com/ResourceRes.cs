@@ -65,7 +65,7 @@ namespace Com
             }
             // GameObjects are skipped because Resources.UnloadAsset only accepts non-GameObject
             // assets.
-            if (m_Asset is GameObject == false)
+            if (!(m_Asset is GameObject))
             {
                 Resources.UnloadAsset(m_Asset);
                 m_Asset = null;

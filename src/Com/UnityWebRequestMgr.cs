@@ -324,12 +324,11 @@ namespace Com
                     // This runs for unfinished requests too, so callbacks can read progress every
                     // frame.
                     object cb = curDown.CallBacks[i];
-                    if (cb != null && cb is UnityWebRequestMgr.DownloadEventCallBack)
+                    if (cb is UnityWebRequestMgr.DownloadEventCallBack callBack)
                     {
                         try
                         {
-                            UnityWebRequestMgr.DownloadEventCallBack mm = (UnityWebRequestMgr.DownloadEventCallBack)cb;
-                            mm?.Invoke(curDown.Request, curDown.WebRequestAsyncOperation, (bool isFinish) =>
+                            callBack.Invoke(curDown.Request, curDown.WebRequestAsyncOperation, (bool isFinish) =>
                             {
                                 if (isFinish)
                                 {
